@@ -238,7 +238,7 @@ internal partial class Module1
 			*DeviceListNodeValue(item) = dev;
 			index = ListAppend(&context._finder->_devices, item);
 			FinderClientAddDevice(context._finder->_client, findId, dev, index);
-			if (context._finder->_serviceClient != null)
+			if (!context._disposed && context._finder->_serviceClient != null)
 			{
 				DeviceSubscribe(context, dev);
 			}
@@ -605,7 +605,12 @@ internal partial class Module1
 		{
 			using (TcpClient client = new TcpClient())
 			{
-				client.Connect(uri.Host, uri.Port);
+				IAsyncResult connect = client.BeginConnect(uri.Host, uri.Port, null, null);
+				if (!connect.AsyncWaitHandle.WaitOne(5000))
+				{
+					return 1400;
+				}
+				client.EndConnect(connect);
 				NetworkStream stream = client.GetStream();
 				stream.ReadTimeout = 5000;
 				stream.WriteTimeout = 5000;

@@ -104,6 +104,26 @@ namespace FindManagerWrapper.Tests
             Assert.Equal(700, dimming.LastTransportStatus);
         }
 
+        private WeakReference DisposedWrapper(bool dispose)
+        {
+            DeviceNet wrapper = _gateway.get_Device(0);
+            if (dispose)
+            {
+                wrapper.Dispose();
+            }
+            return new WeakReference(wrapper);
+        }
+
+        [Fact]
+        public void DisposeOfADeviceReleasesItsClient()
+        {
+            WeakReference disposed = DisposedWrapper(true), kept = DisposedWrapper(false);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Assert.False(disposed.IsAlive);
+            Assert.True(kept.IsAlive);
+        }
+
         [Fact]
         public void ProcessDeviceReachesItsHandlers()
         {

@@ -100,6 +100,10 @@ internal partial class Module1
 		return true;
 	}
 
+	/// <summary>
+	/// Stop: closes the find's socket, and not its UdpClient, so that search.Client stays set and the
+	/// receive thread's next read fails as disposed whenever the close comes.
+	/// </summary>
 	internal static unsafe bool btt(UPnPCpLib.FindManager* self)
 	{
 		UPnPCpLib.FindContext context = FinderContext(self);
@@ -113,7 +117,7 @@ internal partial class Module1
 		{
 			return false;
 		}
-		search.Close();
+		search.Client.Close();
 		FinderClientStopFind(self->_client, self->_findId, true);
 		return true;
 	}
@@ -222,7 +226,7 @@ internal partial class Module1
 				return;
 			}
 		}
-		UPnPCpLib.Device* dev = DeviceLoad(new Uri(location));
+		UPnPCpLib.Device* dev = Uri.TryCreate(location, UriKind.Absolute, out Uri uri) ? DeviceLoad(uri) : null;
 		if (dev == null)
 		{
 			return;

@@ -1,8 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using UPnPDevice;
 using Xunit;
 
 namespace FindManagerWrapper.Tests
@@ -68,6 +74,39 @@ namespace FindManagerWrapper.Tests
                 Assert.True(finding.Next<StopFindArgs>().IsCancelled);
                 Assert.False(finding.Finder.Stop());
                 Assert.False(finding.Events.TryTake(out EventArgs late, 4000), "event after Stop: " + late);
+            }
+        }
+
+        [Fact]
+        public void StopOrDisposeRightAfterStartLeavesTheProgramRunning()
+        {
+            using (UPnPDeviceHost host = new UPnPDeviceHost(0, 1800))
+            {
+                ProcessStartInfo info = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StartStopPairs.exe")) { UseShellExecute = false };
+                info.EnvironmentVariables["UPNP_SSDP_ENDPOINT"] = host.Endpoint;
+                using (Process pairs = Process.Start(info))
+                {
+                    Assert.True(pairs.WaitForExit(30000));
+                    Assert.Equal(0, pairs.ExitCode);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnAnswerWithARelativeLocationIsSkipped()
+        {
+            using (Finding finding = new Finding())
+            using (UdpClient device = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                Environment.SetEnvironmentVariable("UPNP_SSDP_ENDPOINT", "127.0.0.1:" + ((IPEndPoint)device.Client.LocalEndPoint).Port);
+                device.Client.ReceiveTimeout = 10000;
+                Assert.True(finding.Finder.Start());
+                IPEndPoint searcher = null;
+                device.Receive(ref searcher);
+                byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nLOCATION: description.xml\r\nST: upnp:rootdevice\r\nUSN: uuid:x::upnp:rootdevice\r\n\r\n");
+                device.Send(answer, answer.Length, searcher);
+                Assert.False(finding.Next<StopFindArgs>().IsCancelled);
+                Assert.True(finding.Finder.IsCollectionEmpty);
             }
         }
 

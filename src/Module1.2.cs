@@ -346,10 +346,10 @@ internal partial class Module1
                             }
                             catch (OutOfMemoryException)
                             {
-                                // If the larger growth fails, a second attempt adds just 8 bytes
+                                // If the larger growth fails, a second attempt adds just 16 bytes
                                 // and raises the capacity by 4. If that attempt also throws, the
                                 // outer catch leaves the function unregistered.
-                                IntPtr newPtr = Marshal.ReAllocHGlobal(new IntPtr(ppfn), new IntPtr(*__pexit_list_size * 4 + 8));
+                                IntPtr newPtr = Marshal.ReAllocHGlobal(new IntPtr(ppfn), new IntPtr(*__pexit_list_size * 4 + 16));
                                 ppfnend__ = (delegate*<void>*)((byte*)newPtr.ToPointer() + ((byte*)ppfnend__ - (byte*)ppfn));
                                 ppfn = (delegate*<void>*)newPtr.ToPointer();
                                 *__pexit_list_size = *__pexit_list_size + 4;

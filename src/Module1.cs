@@ -1170,13 +1170,13 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// The masks 3145727 and -3145728 are bitwise complements of each other. Low bits and the
+	/// The masks 4194303 and -4194304 are bitwise complements of each other. Low bits and the
 	/// setter's kept bits never overlap, and together they cover the whole int. High bits start at
 	/// bit 22. Example: a field of 0x00C00005 reads 5 here and 3 from ElemPosHighBits.
 	/// </summary>
 	internal static unsafe int ElemPosLowBits(CMarkup.ElemPos* pos)
 	{
-		int result = *((int*)pos + 2) & 3145727;
+		int result = *((int*)pos + 2) & 4194303;
 		return result;
 	}
 
@@ -1186,7 +1186,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void SetElemPosLowBits(CMarkup.ElemPos* pos, int value)
 	{
-		*((int*)pos + 2) = (*((int*)pos + 2) & -3145728) + value;
+		*((int*)pos + 2) = (*((int*)pos + 2) & -4194304) + value;
 	}
 
 	/// <summary>
@@ -1214,6 +1214,6 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void SetElemPosHighBits(CMarkup.ElemPos* pos, int value)
 	{
-		*((int*)pos + 2) = (*((int*)pos + 2) & 3145727) + (value << 22);
+		*((int*)pos + 2) = (*((int*)pos + 2) & 4194303) + (value << 22);
 	}
 }

@@ -1415,37 +1415,35 @@ namespace FindManagerWrapper
         /// </summary>
         private void StopFindSyncHandler(object param)
         {
-            // This reads the delegate field when the posted call runs. If every handler was
-            // removed after posting, the field is null and the call throws NullReferenceException.
-            _evStop.Invoke(this, (StopFindArgs)param);
+            _evStop?.Invoke(this, (StopFindArgs)param);
         }
         /// <summary>
         /// Invokes the delegate in the sync context, that handles the OnAddDevice event.
         /// </summary>
         private void AddDeviceSyncHandler(object param)
         {
-            _evAdd.Invoke(this, (AddDeviceArgs)param);
+            _evAdd?.Invoke(this, (AddDeviceArgs)param);
         }
         /// <summary>
         /// Invokes the delegate in the sync context, that handles the OnRemoveDevice event.
         /// </summary>
         private void RemoveDeviceSyncHandler(object param)
         {
-            _evRemove.Invoke(this, (RemoveDeviceArgs)param);
+            _evRemove?.Invoke(this, (RemoveDeviceArgs)param);
         }
         /// <summary>
         /// Invokes the delegate in the sync context, that handles the OnServiceVariableChanged event.
         /// </summary>
         private void ServiceVariableChangedSyncHandler(object param)
         {
-            _evVar.Invoke(this, (ServiceVariableChangedArgs)param);
+            _evVar?.Invoke(this, (ServiceVariableChangedArgs)param);
         }
         /// <summary>
         /// Invokes the delegate in the sync context, that handles the OnServiceInstanceDied event.
         /// </summary>
         private void ServiceInstanceDiedSyncHandler(object param)
         {
-            _evDied.Invoke(this, (ServiceInstanceDiedArgs)param);
+            _evDied?.Invoke(this, (ServiceInstanceDiedArgs)param);
         }
 
         /// <include href="XML_Comments1.xml" path="Comments/IDisposeCast"/>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -164,6 +165,45 @@ namespace FindManagerWrapper.Tests
             {
                 finding.FindAll();
                 Assert.True(context.Posts >= 2, "posts: " + context.Posts);
+            }
+        }
+
+        private sealed class HoldingContext : SynchronizationContext
+        {
+            public readonly BlockingCollection<KeyValuePair<SendOrPostCallback, object>> Held = new BlockingCollection<KeyValuePair<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                Held.Add(new KeyValuePair<SendOrPostCallback, object>(d, state));
+            }
+        }
+
+        [Fact]
+        public void EventsPostedBeforeTheirLastHandlerIsRemovedAreDropped()
+        {
+            HoldingContext context = new HoldingContext();
+            using (UPnPDeviceHost host = new UPnPDeviceHost(0, 1800, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "light")))
+            using (FindManagerNet finder = new FindManagerNet(context))
+            {
+                Environment.SetEnvironmentVariable("UPNP_SSDP_ENDPOINT", host.Endpoint);
+                AddDeviceEvent add = (sender, e) => Assert.Fail("removed OnAddDevice handler called");
+                StopFindEvent stop = (sender, e) => Assert.Fail("removed OnStopFind handler called");
+                finder.OnAddDevice += add;
+                finder.OnStopFind += stop;
+                Assert.True(finder.Start());
+                List<KeyValuePair<SendOrPostCallback, object>> posted = new List<KeyValuePair<SendOrPostCallback, object>>();
+                while (!(posted.LastOrDefault().Value is StopFindArgs))
+                {
+                    Assert.True(context.Held.TryTake(out KeyValuePair<SendOrPostCallback, object> post, 10000));
+                    posted.Add(post);
+                }
+                Assert.Contains(posted, post => post.Value is AddDeviceArgs);
+                finder.OnAddDevice -= add;
+                finder.OnStopFind -= stop;
+                foreach (KeyValuePair<SendOrPostCallback, object> post in posted)
+                {
+                    post.Key(post.Value);
+                }
             }
         }
 

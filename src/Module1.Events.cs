@@ -11,11 +11,11 @@ internal partial class Module1
 {
 	internal static unsafe void DeviceSubscribe(UPnPCpLib.FindContext context, UPnPCpLib.Device* dev)
 	{
-		for (std.dj._Node* node = dev->_services._Myhead; node != null; node = *ServiceListNodeNext(node))
+		for (std.service_list._Node* node = dev->_services._Myhead; node != null; node = *ServiceListNodeNext(node))
 		{
 			ServiceSubscribe(context, *ServiceListNodeValue(node), null);
 		}
-		for (std.dk._Node* node = dev->_devices._Myhead; node != null; node = *DeviceListNodeNext(node))
+		for (std.device_list._Node* node = dev->_devices._Myhead; node != null; node = *DeviceListNodeNext(node))
 		{
 			DeviceSubscribe(context, *DeviceListNodeValue(node));
 		}
@@ -28,7 +28,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ServiceSubscribe(UPnPCpLib.FindContext context, UPnPCpLib.Service* srv, UPnPCpLib.Subscription subscription)
 	{
-		string url = new string(cls(&srv->_eventSubUrl));
+		string url = new string(WideStringCStr(&srv->_eventSubUrl));
 		if (url.Length == 0)
 		{
 			return;
@@ -96,7 +96,7 @@ internal partial class Module1
 		subscription._renewal.Dispose();
 		if (unsubscribe)
 		{
-			HttpExchange("UNSUBSCRIBE", new Uri(new string(cls(&subscription._service->_eventSubUrl))), "SID: " + subscription._sid + "\r\n", out string response);
+			HttpExchange("UNSUBSCRIBE", new Uri(new string(WideStringCStr(&subscription._service->_eventSubUrl))), "SID: " + subscription._sid + "\r\n", out string response);
 		}
 	}
 
@@ -166,8 +166,8 @@ internal partial class Module1
 				{
 					if (variable.NodeType == XmlNodeType.Element)
 					{
-						std.g name = default(std.g);
-						std.g value = default(std.g);
+						std.wstring name = default(std.wstring);
+						std.wstring value = default(std.wstring);
 						WideStringAssign(&name, variable.LocalName);
 						WideStringAssign(&value, variable.InnerText);
 						FinderClientServiceVariableChanged(context._finder->_serviceClient, subscription._service, &name, &value);

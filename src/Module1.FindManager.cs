@@ -76,7 +76,7 @@ internal partial class Module1
 	/// of the last find are freed, the find id advances, the start callback runs on this thread and
 	/// the search goes out to UPNP_SSDP_ENDPOINT.
 	/// </summary>
-	internal static unsafe bool bts(UPnPCpLib.FindManager* self)
+	internal static unsafe bool FindManagerStart(UPnPCpLib.FindManager* self)
 	{
 		UPnPCpLib.FindContext context = FinderContext(self);
 		UdpClient search;
@@ -104,7 +104,7 @@ internal partial class Module1
 	/// Stop: closes the find's socket, and not its UdpClient, so that search.Client stays set and the
 	/// receive thread's next read fails as disposed whenever the close comes.
 	/// </summary>
-	internal static unsafe bool btt(UPnPCpLib.FindManager* self)
+	internal static unsafe bool FindManagerStop(UPnPCpLib.FindManager* self)
 	{
 		UPnPCpLib.FindContext context = FinderContext(self);
 		UdpClient search;
@@ -122,12 +122,12 @@ internal partial class Module1
 		return true;
 	}
 
-	internal static unsafe bool bua(UPnPCpLib.FindManager* self)
+	internal static unsafe bool FindManagerIsEmpty(UPnPCpLib.FindManager* self)
 	{
-		return btz(self) == 0;
+		return FindManagerCount(self) == 0;
 	}
 
-	internal static unsafe int btz(UPnPCpLib.FindManager* self)
+	internal static unsafe int FindManagerCount(UPnPCpLib.FindManager* self)
 	{
 		lock (FinderContext(self))
 		{
@@ -135,7 +135,7 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe UPnPCpLib.Device* btx(UPnPCpLib.FindManager* self, uint index)
+	internal static unsafe UPnPCpLib.Device* FindManagerDeviceAt(UPnPCpLib.FindManager* self, uint index)
 	{
 		lock (FinderContext(self))
 		{
@@ -143,12 +143,12 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe int bub(UPnPCpLib.FindManager* self)
+	internal static unsafe int FindManagerFindId(UPnPCpLib.FindManager* self)
 	{
 		return self->_findId;
 	}
 
-	internal static int btp()
+	internal static int StandardDeviceTypeCount()
 	{
 		return standardDeviceTypes.Length;
 	}
@@ -238,7 +238,7 @@ internal partial class Module1
 				DeviceDestructor(context, dev, false);
 				return;
 			}
-			std.dk._Node* item = (std.dk._Node*)@new((uint)sizeof(std.dk._Node));
+			std.device_list._Node* item = (std.device_list._Node*)@new((uint)sizeof(std.device_list._Node));
 			*DeviceListNodeValue(item) = dev;
 			index = ListAppend(&context._finder->_devices, item);
 			FinderClientAddDevice(context._finder->_client, findId, dev, index);
@@ -254,12 +254,12 @@ internal partial class Module1
 		lock (context)
 		{
 			int index;
-			std.dk._Node** link = DeviceListFind(&context._finder->_devices, udn, out index);
+			std.device_list._Node** link = DeviceListFind(&context._finder->_devices, udn, out index);
 			if (context._search != search || link == null)
 			{
 				return;
 			}
-			std.dk._Node* node = *link;
+			std.device_list._Node* node = *link;
 			UPnPCpLib.Device* dev = *DeviceListNodeValue(node);
 			*link = *DeviceListNodeNext(node);
 			context._finder->_devices._Mysize--;
@@ -271,8 +271,8 @@ internal partial class Module1
 
 	internal static unsafe void FinderClear(UPnPCpLib.FindContext context)
 	{
-		std.dk* devices = &context._finder->_devices;
-		for (std.dk._Node* node = devices->_Myhead, next; node != null; node = next)
+		std.device_list* devices = &context._finder->_devices;
+		for (std.device_list._Node* node = devices->_Myhead, next; node != null; node = next)
 		{
 			next = *DeviceListNodeNext(node);
 			DeviceDestructor(context, *DeviceListNodeValue(node), true);
@@ -285,12 +285,12 @@ internal partial class Module1
 	/// <summary>
 	/// The link that points at the device with this UDN, with its index; null when none is held.
 	/// </summary>
-	internal static unsafe std.dk._Node** DeviceListFind(std.dk* list, string udn, out int index)
+	internal static unsafe std.device_list._Node** DeviceListFind(std.device_list* list, string udn, out int index)
 	{
 		index = 0;
-		for (std.dk._Node** link = &list->_Myhead; *link != null; link = DeviceListNodeNext(*link), index++)
+		for (std.device_list._Node** link = &list->_Myhead; *link != null; link = DeviceListNodeNext(*link), index++)
 		{
-			if (new string(cls(&(*DeviceListNodeValue(*link))->_udn)) == udn)
+			if (new string(WideStringCStr(&(*DeviceListNodeValue(*link))->_udn)) == udn)
 			{
 				return link;
 			}
@@ -298,9 +298,9 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe UPnPCpLib.Device* DeviceListAt(std.dk* list, uint index)
+	internal static unsafe UPnPCpLib.Device* DeviceListAt(std.device_list* list, uint index)
 	{
-		std.dk._Node* node = list->_Myhead;
+		std.device_list._Node* node = list->_Myhead;
 		for (; index > 0; index--)
 		{
 			node = *DeviceListNodeNext(node);
@@ -353,7 +353,7 @@ internal partial class Module1
 		WideStringAssign(&dev->_friendlyName, XmlText(node, "d:friendlyName", ns));
 		foreach (XmlNode icon in node.SelectNodes("d:iconList/d:icon", ns))
 		{
-			std.di._Node* item = (std.di._Node*)@new((uint)sizeof(std.di._Node));
+			std.icon_list._Node* item = (std.icon_list._Node*)@new((uint)sizeof(std.icon_list._Node));
 			UPnPCpLib.IconParam* param = IconListNodeValue(item);
 			WideStringAssign(&param->url, new Uri(baseUri, XmlText(icon, "d:url", ns)).AbsoluteUri);
 			WideStringAssign(&param->mime, XmlText(icon, "d:mimetype", ns));
@@ -364,13 +364,13 @@ internal partial class Module1
 		}
 		foreach (XmlNode service in node.SelectNodes("d:serviceList/d:service", ns))
 		{
-			std.dj._Node* item = (std.dj._Node*)@new((uint)sizeof(std.dj._Node));
+			std.service_list._Node* item = (std.service_list._Node*)@new((uint)sizeof(std.service_list._Node));
 			*ServiceListNodeValue(item) = ServiceBuild(service, dev, baseUri, ns);
 			ListAppend(&dev->_services, item);
 		}
 		foreach (XmlNode device in node.SelectNodes("d:deviceList/d:device", ns))
 		{
-			std.dk._Node* item = (std.dk._Node*)@new((uint)sizeof(std.dk._Node));
+			std.device_list._Node* item = (std.device_list._Node*)@new((uint)sizeof(std.device_list._Node));
 			*DeviceListNodeValue(item) = DeviceBuild(device, dev, baseUri, ns);
 			ListAppend(&dev->_devices, item);
 		}
@@ -413,19 +413,19 @@ internal partial class Module1
 
 	internal static unsafe void DeviceDestructor(UPnPCpLib.FindContext context, UPnPCpLib.Device* dev, bool unsubscribe)
 	{
-		for (std.dk._Node* node = dev->_devices._Myhead, next; node != null; node = next)
+		for (std.device_list._Node* node = dev->_devices._Myhead, next; node != null; node = next)
 		{
 			next = *DeviceListNodeNext(node);
 			DeviceDestructor(context, *DeviceListNodeValue(node), unsubscribe);
 			delete(node);
 		}
-		for (std.dj._Node* node = dev->_services._Myhead, next; node != null; node = next)
+		for (std.service_list._Node* node = dev->_services._Myhead, next; node != null; node = next)
 		{
 			next = *ServiceListNodeNext(node);
 			ServiceDestructor(context, *ServiceListNodeValue(node), unsubscribe);
 			delete(node);
 		}
-		for (std.di._Node* node = dev->_icons._Myhead, next; node != null; node = next)
+		for (std.icon_list._Node* node = dev->_icons._Myhead, next; node != null; node = next)
 		{
 			next = *IconListNodeNext(node);
 			WideStringDestructor(&IconListNodeValue(node)->url);
@@ -453,17 +453,17 @@ internal partial class Module1
 		delete(srv);
 	}
 
-	internal static unsafe bool bst(UPnPCpLib.Device* dev)
+	internal static unsafe bool DeviceIsRoot(UPnPCpLib.Device* dev)
 	{
 		return dev->_parent == null;
 	}
 
-	internal static unsafe UPnPCpLib.Device* bsr(UPnPCpLib.Device* dev)
+	internal static unsafe UPnPCpLib.Device* DeviceParent(UPnPCpLib.Device* dev)
 	{
 		return dev->_parent;
 	}
 
-	internal static unsafe UPnPCpLib.Device* bss(UPnPCpLib.Device* dev)
+	internal static unsafe UPnPCpLib.Device* DeviceRoot(UPnPCpLib.Device* dev)
 	{
 		while (dev->_parent != null)
 		{
@@ -472,34 +472,34 @@ internal partial class Module1
 		return dev;
 	}
 
-	internal static unsafe CMarkup* btb(UPnPCpLib.Device* dev)
+	internal static unsafe CMarkup* DeviceDocument(UPnPCpLib.Device* dev)
 	{
 		return dev->_doc;
 	}
 
-	internal static unsafe bool bsl(UPnPCpLib.Device* dev)
+	internal static unsafe bool DeviceNestedEmpty(UPnPCpLib.Device* dev)
 	{
 		return dev->_devices._Mysize == 0;
 	}
 
-	internal static unsafe int bsh(UPnPCpLib.Device* dev)
+	internal static unsafe int DeviceNestedCount(UPnPCpLib.Device* dev)
 	{
 		return dev->_devices._Mysize;
 	}
 
-	internal static unsafe UPnPCpLib.Device* bsk(UPnPCpLib.Device* dev, uint index)
+	internal static unsafe UPnPCpLib.Device* DeviceNestedAt(UPnPCpLib.Device* dev, uint index)
 	{
 		return DeviceListAt(&dev->_devices, index);
 	}
 
-	internal static unsafe int bsc(UPnPCpLib.Device* dev)
+	internal static unsafe int DeviceServiceCount(UPnPCpLib.Device* dev)
 	{
 		return dev->_services._Mysize;
 	}
 
-	internal static unsafe UPnPCpLib.Service* bsf(UPnPCpLib.Device* dev, uint index)
+	internal static unsafe UPnPCpLib.Service* DeviceServiceAt(UPnPCpLib.Device* dev, uint index)
 	{
-		std.dj._Node* node = dev->_services._Myhead;
+		std.service_list._Node* node = dev->_services._Myhead;
 		for (; index > 0; index--)
 		{
 			node = *ServiceListNodeNext(node);
@@ -507,19 +507,19 @@ internal partial class Module1
 		return *ServiceListNodeValue(node);
 	}
 
-	internal static unsafe bool bsp(UPnPCpLib.Device* dev)
+	internal static unsafe bool DeviceIconsEmpty(UPnPCpLib.Device* dev)
 	{
 		return dev->_icons._Mysize == 0;
 	}
 
-	internal static unsafe int bsm(UPnPCpLib.Device* dev)
+	internal static unsafe int DeviceIconCount(UPnPCpLib.Device* dev)
 	{
 		return dev->_icons._Mysize;
 	}
 
-	internal static unsafe UPnPCpLib.IconParam* bso(UPnPCpLib.Device* dev, uint index)
+	internal static unsafe UPnPCpLib.IconParam* DeviceIconAt(UPnPCpLib.Device* dev, uint index)
 	{
-		std.di._Node* node = dev->_icons._Myhead;
+		std.icon_list._Node* node = dev->_icons._Myhead;
 		for (; index > 0; index--)
 		{
 			node = *IconListNodeNext(node);
@@ -527,37 +527,37 @@ internal partial class Module1
 		return IconListNodeValue(node);
 	}
 
-	internal static unsafe int bra(UPnPCpLib.Service* srv)
+	internal static unsafe int ServiceActionCount(UPnPCpLib.Service* srv)
 	{
 		return srv->_actionCount;
 	}
 
-	internal static unsafe UPnPCpLib.Action* brd(UPnPCpLib.Service* srv, uint index)
+	internal static unsafe UPnPCpLib.Action* ServiceActionAt(UPnPCpLib.Service* srv, uint index)
 	{
 		return srv->_actions + index;
 	}
 
-	internal static unsafe int brg(UPnPCpLib.Service* srv)
+	internal static unsafe int ServiceLastTransportStatus(UPnPCpLib.Service* srv)
 	{
 		return srv->_lastTransportStatus;
 	}
 
-	internal static unsafe UPnPCpLib.Device* brh(UPnPCpLib.Service* srv)
+	internal static unsafe UPnPCpLib.Device* ServiceParent(UPnPCpLib.Service* srv)
 	{
 		return srv->_parent;
 	}
 
-	internal static unsafe int bql(UPnPCpLib.Action* act)
+	internal static unsafe int ActionArgumentCount(UPnPCpLib.Action* act)
 	{
 		return act->_argumentCount;
 	}
 
-	internal static unsafe int bqm(UPnPCpLib.Action* act)
+	internal static unsafe int ActionArgumentInCount(UPnPCpLib.Action* act)
 	{
 		return act->_argumentInCount;
 	}
 
-	internal static unsafe UPnPCpLib.Service* bqk(UPnPCpLib.Action* act)
+	internal static unsafe UPnPCpLib.Service* ActionParent(UPnPCpLib.Action* act)
 	{
 		return act->_parent;
 	}

@@ -15,7 +15,7 @@ internal partial class Module1
     /// </summary>
     [DebuggerStepThrough()]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void InitializeLanguageSupport(b.LanguageSupport* e)
+    internal static unsafe void InitializeLanguageSupport(CrtImplementationDetails.LanguageSupport* e)
     {
         bool bComplete = false;
         Exception ex = null;
@@ -24,7 +24,7 @@ internal partial class Module1
         {
             // The message must be stored before anything can throw. Both catch blocks read it back
             // from the handle to build the reported error.
-            SetHandleMessage((qr*)e, "The C++ module failed to load.\n");
+            SetHandleMessage((MessageHandle*)e, "The C++ module failed to load.\n");
             // This inner constrained region keeps the increment and the flag update together. If
             // the order changes, a failure between the two steps could leave the count raised with
             // no matching undo.
@@ -34,23 +34,23 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref apm);
+                Interlocked.Increment(ref initializedCount);
                 bComplete = true;
             }
             // Only this call runs the real setup. Anything it throws goes to the catch blocks
             // below, with bComplete already true.
-            ckf(e);
+            InitializeExitList(e);
         }
         catch (Exception caught)
         {
             ex = caught;
-            // ckk is called only when the increment has happened, so the count is never undone
+            // UndoInitialize is called only when the increment has happened, so the count is never undone
             // twice and never undone without a prior increment.
             if (bComplete)
             {
-                ckk(e, ex);
+                UndoInitialize(e, ex);
             }
-            cpe(GetHandleMessage((qr*)e), ex);
+            ThrowModuleLoadException(GetHandleMessage((MessageHandle*)e), ex);
         }
         catch
         {
@@ -58,9 +58,9 @@ internal partial class Module1
             // to pass, so null is handed on.
             if (bComplete)
             {
-                ckk(e, null);
+                UndoInitialize(e, null);
             }
-            cpe(GetHandleMessage((qr*)e), (Exception)null);
+            ThrowModuleLoadException(GetHandleMessage((MessageHandle*)e), (Exception)null);
         }
     }
 
@@ -68,9 +68,9 @@ internal partial class Module1
     /// The handle slot is set up in the native object's storage before use. SetHandleMessage and
     /// GetHandleMessage read that slot and would fail on an unallocated handle.
     /// </summary>
-    internal static unsafe b.LanguageSupport* ConstructLanguageSupport(b.LanguageSupport* e)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* ConstructLanguageSupport(CrtImplementationDetails.LanguageSupport* e)
     {
-        AllocateHandle((qr*)e);
+        AllocateHandle((MessageHandle*)e);
         return e;
     }
 
@@ -78,9 +78,9 @@ internal partial class Module1
     /// This frees the handle allocated by ConstructLanguageSupport. It must run exactly once per
     /// construct.
     /// </summary>
-    internal static unsafe void DestructLanguageSupport(b.LanguageSupport* e)
+    internal static unsafe void DestructLanguageSupport(CrtImplementationDetails.LanguageSupport* e)
     {
-        FreeHandle((qr*)e);
+        FreeHandle((MessageHandle*)e);
     }
 
     /// <summary>
@@ -89,7 +89,7 @@ internal partial class Module1
     /// track.
     /// </summary>
     [DebuggerStepThrough()]
-    internal static unsafe qr* AllocateHandle(qr* e)
+    internal static unsafe MessageHandle* AllocateHandle(MessageHandle* e)
     {
         IntPtr handle = (IntPtr)GCHandle.Alloc(null);
         *(void**)e = handle.ToPointer();
@@ -101,7 +101,7 @@ internal partial class Module1
     /// a second time would cast null to a GCHandle.
     /// </summary>
     [DebuggerStepThrough()]
-    internal static unsafe void FreeHandle(qr* e)
+    internal static unsafe void FreeHandle(MessageHandle* e)
     {
         IntPtr pointer = new IntPtr(*(void**)e);
         GCHandle handle = (GCHandle)pointer;
@@ -114,7 +114,7 @@ internal partial class Module1
     /// handle is freed. Returns e so calls can be chained.
     /// </summary>
     [DebuggerStepThrough()]
-    internal static unsafe qr* SetHandleMessage(qr* e, string message)
+    internal static unsafe MessageHandle* SetHandleMessage(MessageHandle* e, string message)
     {
         IntPtr pointer = new IntPtr(*(void**)e);
         GCHandle handle = (GCHandle)pointer;
@@ -126,7 +126,7 @@ internal partial class Module1
     /// The target is cast straight to string. Only SetHandleMessage should set the target, or this
     /// cast throws.
     /// </summary>
-    internal static unsafe string GetHandleMessage(qr* e)
+    internal static unsafe string GetHandleMessage(MessageHandle* e)
     {
         IntPtr pointer = new IntPtr(*(void**)e);
         GCHandle handle = (GCHandle)pointer;
@@ -152,16 +152,16 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Returns the lock handle boxed as a ValueType, or null when aqb is unset. Callers test for
+    /// Returns the lock handle boxed as a ValueType, or null when lockObjectHandle is unset. Callers test for
     /// null rather than for a default handle.
     /// </summary>
     [DebuggerStepThrough()]
     internal static unsafe ValueType GetLockHandle()
     {
         ValueType lockHandle;
-        if (aqb != null)
+        if (lockObjectHandle != null)
         {
-            lockHandle = GCHandle.FromIntPtr(new IntPtr(aqb));
+            lockHandle = GCHandle.FromIntPtr(new IntPtr(lockObjectHandle));
         }
         else
         {
@@ -171,26 +171,26 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Clears aqb before ckv stores the new lock object.
+    /// Clears lockObjectHandle before StoreLockObject stores the new lock object.
     /// </summary>
     [DebuggerStepThrough()]
     internal static unsafe void SetLockHandle(object value)
     {
-        aqb = null;
-        ckv(value);
+        lockObjectHandle = null;
+        StoreLockObject(value);
     }
 
     [DebuggerStepThrough()]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        bool islockinitialized = ckw() != null;
+        bool islockinitialized = GetLockObject() != null;
         return islockinitialized;
     }
 
     /// <summary>
     /// The lock is reference counted. The first caller creates the lock object and resets the count
-    /// to zero before incrementing, so after the first call aqc is 1. Each BeginLock must be paired
+    /// to zero before incrementing, so after the first call lockCount is 1. Each BeginLock must be paired
     /// with one EndLock.
     /// </summary>
     [DebuggerStepThrough()]
@@ -199,37 +199,37 @@ internal partial class Module1
         if (!IsLockInitialized())
         {
             SetLockHandle(new object());
-            aqc = 0;
+            lockCount = 0;
         }
-        aqc = aqc + 1;
+        lockCount = lockCount + 1;
     }
 
     /// <summary>
-    /// When the count drops to zero, ckx runs to release the lock. A call without a matching
+    /// When the count drops to zero, ReleaseLockObject runs to release the lock. A call without a matching
     /// BeginLock trips the assert in debug builds and drives the count negative in release builds.
     /// </summary>
     [DebuggerStepThrough()]
     internal static void EndLock()
     {
-        Debug.Assert(aqc > 0, "Reference count must be greater than zero");
-        aqc = aqc - 1;
-        if (aqc == 0)
+        Debug.Assert(lockCount > 0, "Reference count must be greater than zero");
+        lockCount = lockCount - 1;
+        if (lockCount == 0)
         {
             Debug.Assert(IsLockInitialized(), "Lock must be initialized");
-            ckx();
+            ReleaseLockObject();
         }
     }
 
     [DebuggerStepThrough()]
     internal static void EnterLock()
     {
-        Monitor.Enter(ckw());
+        Monitor.Enter(GetLockObject());
     }
 
     [DebuggerStepThrough()]
     internal static void LeaveLock()
     {
-        Monitor.Exit(ckw());
+        Monitor.Exit(GetLockObject());
     }
 
     /// <summary>
@@ -396,9 +396,9 @@ internal partial class Module1
         if (IncAndInitializeLock())
         {
             IntPtr ip = Marshal.AllocHGlobal(128);
-            apz = (delegate*<void>*)_encode_pointer(ip.ToPointer());
-            aqa = apz;
-            apy = 32u;
+            __onexitbegin_m = (delegate*<void>*)_encode_pointer(ip.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32u;
             retval = 1; // Successful initialization
         }
         return retval;
@@ -427,13 +427,13 @@ internal partial class Module1
     [DebuggerStepThrough()]
     internal static ModuleHandle ThisModuleHandle()
     {
-        ModuleHandle thismodulehandle = typeof(b.ThisModule).Module.ModuleHandle;
+        ModuleHandle thismodulehandle = typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
         return thismodulehandle;
     }
 
     /// <summary>
     /// Resolves a metadata token in this module to a raw function pointer. The token must name a
-    /// method in the module that holds b.ThisModule.
+    /// method in the module that holds CrtImplementationDetails.ThisModule.
     /// </summary>
     [DebuggerStepThrough()]
     internal static unsafe delegate*<void*> ThisManagedMethod(int methodToken)

@@ -2,133 +2,133 @@ using System;
 
 internal partial class Module1
 {
-	internal static unsafe void SetDestructor(std.cf* set)
+	internal static unsafe void SetDestructor(std.set* set)
 	{
-		arn((std.cg*)set);
+		TreeDestructor((std.tree*)set);
 	}
 
-	internal static unsafe void TreeIteratorDestructor(std.cg.iterator* self)
+	internal static unsafe void TreeIteratorDestructor(std.tree.iterator* self)
 	{
-		TreeConstIteratorDestructor((std.cg.const_iterator*)self);
+		TreeConstIteratorDestructor((std.tree.const_iterator*)self);
 	}
 
-	internal static unsafe void TreeConstIteratorDestructor(std.cg.const_iterator* self)
+	internal static unsafe void TreeConstIteratorDestructor(std.tree.const_iterator* self)
 	{
-		TreeIteratorBaseDestructor((std.ch*)self);
+		TreeIteratorBaseDestructor((std.tree_iterator_base*)self);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.ch* TreeIteratorBaseCopy(std.ch* self, std.ch* other)
+	internal static unsafe std.tree_iterator_base* TreeIteratorBaseCopy(std.tree_iterator_base* self, std.tree_iterator_base* other)
 	{
-		TreeIteratorCoreCopy((std.ci*)self, (std.ci*)other);
+		TreeIteratorCoreCopy((std.tree_iterator_core*)self, (std.tree_iterator_core*)other);
 		return self;
 	}
 
-	internal static unsafe void TreeIteratorBaseDestructor(std.ch* self)
+	internal static unsafe void TreeIteratorBaseDestructor(std.tree_iterator_base* self)
 	{
-		TreeIteratorCoreDestructor((std.ci*)self);
+		TreeIteratorCoreDestructor((std.tree_iterator_core*)self);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.ci* TreeIteratorCoreCopy(std.ci* self, std.ci* other)
+	internal static unsafe std.tree_iterator_core* TreeIteratorCoreCopy(std.tree_iterator_core* self, std.tree_iterator_core* other)
 	{
 		IteratorBaseCopy((std._Iterator_base*)self, (std._Iterator_base*)other);
 		return self;
 	}
 
-	internal static unsafe void TreeIteratorCoreDestructor(std.ci* self)
+	internal static unsafe void TreeIteratorCoreDestructor(std.tree_iterator_core* self)
 	{
-		awb((std._Iterator_base*)self);
+		IteratorBaseOrphan((std._Iterator_base*)self);
 	}
 
-	internal static unsafe void FirstListIteratorDestructor(std.cj.ck* self)
+	internal static unsafe void FirstListIteratorDestructor(std.first_list.iterator* self)
 	{
-		FirstListIteratorBaseDestructor((std.cl*)self);
+		FirstListIteratorBaseDestructor((std.first_list_iterator_base*)self);
 	}
 
-	internal static unsafe void FirstListIteratorBaseDestructor(std.cl* self)
+	internal static unsafe void FirstListIteratorBaseDestructor(std.first_list_iterator_base* self)
 	{
-		FirstListIteratorCoreDestructor((std.cm*)self);
+		FirstListIteratorCoreDestructor((std.first_list_iterator_core*)self);
 	}
 
-	internal static unsafe void FirstListIteratorCoreDestructor(std.cm* self)
+	internal static unsafe void FirstListIteratorCoreDestructor(std.first_list_iterator_core* self)
 	{
-		awb((std._Iterator_base*)self);
+		IteratorBaseOrphan((std._Iterator_base*)self);
 	}
 
-	internal static unsafe void SecondListIteratorDestructor(std.cn.co* self)
+	internal static unsafe void SecondListIteratorDestructor(std.second_list.iterator* self)
 	{
-		SecondListIteratorBaseDestructor((std.cp*)self);
+		SecondListIteratorBaseDestructor((std.second_list_iterator_base*)self);
 	}
 
-	internal static unsafe void SecondListIteratorBaseDestructor(std.cp* self)
+	internal static unsafe void SecondListIteratorBaseDestructor(std.second_list_iterator_base* self)
 	{
-		SecondListIteratorCoreDestructor((std.cq*)self);
+		SecondListIteratorCoreDestructor((std.second_list_iterator_core*)self);
 	}
 
-	internal static unsafe void SecondListIteratorCoreDestructor(std.cq* self)
+	internal static unsafe void SecondListIteratorCoreDestructor(std.second_list_iterator_core* self)
 	{
-		awb((std._Iterator_base*)self);
+		IteratorBaseOrphan((std._Iterator_base*)self);
 	}
 
-	internal static unsafe void ThirdListIteratorDestructor(std.cr.cs* self)
+	internal static unsafe void ThirdListIteratorDestructor(std.third_list.iterator* self)
 	{
-		ThirdListIteratorBaseDestructor((std.ct*)self);
+		ThirdListIteratorBaseDestructor((std.third_list_iterator_base*)self);
 	}
 
-	internal static unsafe void ThirdListIteratorBaseDestructor(std.ct* self)
+	internal static unsafe void ThirdListIteratorBaseDestructor(std.third_list_iterator_base* self)
 	{
-		ThirdListIteratorCoreDestructor((std.cu*)self);
+		ThirdListIteratorCoreDestructor((std.third_list_iterator_core*)self);
 	}
 
-	internal static unsafe void ThirdListIteratorCoreDestructor(std.cu* self)
+	internal static unsafe void ThirdListIteratorCoreDestructor(std.third_list_iterator_core* self)
 	{
-		awb((std._Iterator_base*)self);
+		IteratorBaseOrphan((std._Iterator_base*)self);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.cp* SecondListIteratorBaseCopy(std.cp* self, std.cp* other)
+	internal static unsafe std.second_list_iterator_base* SecondListIteratorBaseCopy(std.second_list_iterator_base* self, std.second_list_iterator_base* other)
 	{
-		SecondListIteratorCoreCopy((std.cq*)self, (std.cq*)other);
+		SecondListIteratorCoreCopy((std.second_list_iterator_core*)self, (std.second_list_iterator_core*)other);
 		return self;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.cq* SecondListIteratorCoreCopy(std.cq* self, std.cq* other)
-	{
-		IteratorBaseCopy((std._Iterator_base*)self, (std._Iterator_base*)other);
-		return self;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.cl* FirstListIteratorBaseCopy(std.cl* self, std.cl* other)
-	{
-		FirstListIteratorCoreCopy((std.cm*)self, (std.cm*)other);
-		return self;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.cm* FirstListIteratorCoreCopy(std.cm* self, std.cm* other)
+	internal static unsafe std.second_list_iterator_core* SecondListIteratorCoreCopy(std.second_list_iterator_core* self, std.second_list_iterator_core* other)
 	{
 		IteratorBaseCopy((std._Iterator_base*)self, (std._Iterator_base*)other);
 		return self;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.ct* ThirdListIteratorBaseCopy(std.ct* self, std.ct* other)
+	internal static unsafe std.first_list_iterator_base* FirstListIteratorBaseCopy(std.first_list_iterator_base* self, std.first_list_iterator_base* other)
 	{
-		ThirdListIteratorCoreCopy((std.cu*)self, (std.cu*)other);
+		FirstListIteratorCoreCopy((std.first_list_iterator_core*)self, (std.first_list_iterator_core*)other);
 		return self;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.cu* ThirdListIteratorCoreCopy(std.cu* self, std.cu* other)
+	internal static unsafe std.first_list_iterator_core* FirstListIteratorCoreCopy(std.first_list_iterator_core* self, std.first_list_iterator_core* other)
 	{
 		IteratorBaseCopy((std._Iterator_base*)self, (std._Iterator_base*)other);
 		return self;
 	}
 
-	internal static unsafe cv* DeviceHandleConstruct(cv* self, FindManagerWrapper.DeviceNet t)
+	[System.Runtime.CompilerServices.SpecialName]
+	internal static unsafe std.third_list_iterator_base* ThirdListIteratorBaseCopy(std.third_list_iterator_base* self, std.third_list_iterator_base* other)
+	{
+		ThirdListIteratorCoreCopy((std.third_list_iterator_core*)self, (std.third_list_iterator_core*)other);
+		return self;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	internal static unsafe std.third_list_iterator_core* ThirdListIteratorCoreCopy(std.third_list_iterator_core* self, std.third_list_iterator_core* other)
+	{
+		IteratorBaseCopy((std._Iterator_base*)self, (std._Iterator_base*)other);
+		return self;
+	}
+
+	internal static unsafe DeviceHandle* DeviceHandleConstruct(DeviceHandle* self, FindManagerWrapper.DeviceNet t)
 	{
 		// Allocates a normal GCHandle and stores its raw value in the first pointer-sized slot.
 		// The DeviceNet stays alive until DeviceHandleDestructor frees the handle, so each
@@ -139,7 +139,7 @@ internal partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough()]
-	internal static unsafe void DeviceHandleDestructor(cv* self)
+	internal static unsafe void DeviceHandleDestructor(DeviceHandle* self)
 	{
 		// Reads the handle back as a 32-bit int. This layout holds only while pointers are 4 bytes
 		// wide.
@@ -152,9 +152,9 @@ internal partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough()]
-	internal static unsafe cv* DeviceHandleAssign(cv* self, FindManagerWrapper.DeviceNet t)
+	internal static unsafe DeviceHandle* DeviceHandleAssign(DeviceHandle* self, FindManagerWrapper.DeviceNet t)
 	{
-		cv* result;
+		DeviceHandle* result;
 		IntPtr ptr = new System.IntPtr(*((int*)self));
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)ptr;
 		// Retargets the existing handle instead of allocating a new one. No handle is leaked, but
@@ -168,7 +168,7 @@ internal partial class Module1
 	/// Value and Access do the same read. Both require the slot to hold a live handle, and the cast
 	/// fails if the target is not a DeviceNet.
 	/// </summary>
-	internal static unsafe FindManagerWrapper.DeviceNet DeviceHandleValue(cv* self)
+	internal static unsafe FindManagerWrapper.DeviceNet DeviceHandleValue(DeviceHandle* self)
 	{
 		FindManagerWrapper.DeviceNet result;
 		IntPtr ptr = new System.IntPtr(*((int*)self));
@@ -177,7 +177,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe FindManagerWrapper.DeviceNet DeviceHandleAccess(cv* self)
+	internal static unsafe FindManagerWrapper.DeviceNet DeviceHandleAccess(DeviceHandle* self)
 	{
 		FindManagerWrapper.DeviceNet result;
 		IntPtr ptr = new System.IntPtr(*((int*)self));
@@ -186,18 +186,18 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.cg.const_iterator* TreeConstIteratorPreIncrement(std.cg.const_iterator* self)
+	internal static unsafe std.tree.const_iterator* TreeConstIteratorPreIncrement(std.tree.const_iterator* self)
 	{
-		atq(self);
-		std.cg.const_iterator* result = self;
+		TreeConstIteratorIncrement(self);
+		std.tree.const_iterator* result = self;
 		return result;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool TreeConstIteratorNotEqual(std.cg.const_iterator* self, std.cg.const_iterator* _Right)
+	internal static unsafe bool TreeConstIteratorNotEqual(std.tree.const_iterator* self, std.tree.const_iterator* _Right)
 	{
 		int num;
-		if (!atp(self, _Right))
+		if (!TreeConstIteratorEqual(self, _Right))
 		{
 			num = 1;
 		}
@@ -209,18 +209,18 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void TreeStorageDestructor(std.cx* self)
+	internal static unsafe void TreeStorageDestructor(std.tree_storage* self)
 	{
-		TreeStorageBaseDestructor((std.cy*)self);
+		TreeStorageBaseDestructor((std.tree_storage_base*)self);
 	}
 
 	/// <summary>
 	/// The enumerator is destroyed first and freed only when bit 1 of flags is set. The same rule
 	/// applies to the other enumerator deletes.
 	/// </summary>
-	internal static unsafe void* SecondEnumeratorScalarDelete(FindManagerWrapper.bi* self, uint flags)
+	internal static unsafe void* SecondEnumeratorScalarDelete(FindManagerWrapper.SecondEnumerator* self, uint flags)
 	{
-		ass(self);
+		SecondEnumeratorDestructor(self);
 		if ((flags & 1u) != 0)
 		{
 			delete(self);
@@ -229,9 +229,9 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void* ThirdEnumeratorScalarDelete(FindManagerWrapper.bg* self, uint flags)
+	internal static unsafe void* ThirdEnumeratorScalarDelete(FindManagerWrapper.ThirdEnumerator* self, uint flags)
 	{
-		ast(self);
+		ThirdEnumeratorDestructor(self);
 		if ((flags & 1u) != 0)
 		{
 			delete(self);
@@ -240,9 +240,9 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void* FirstEnumeratorScalarDelete(FindManagerWrapper.bh* self, uint flags)
+	internal static unsafe void* FirstEnumeratorScalarDelete(FindManagerWrapper.FirstEnumerator* self, uint flags)
 	{
-		asu(self);
+		FirstEnumeratorDestructor(self);
 		if ((flags & 1u) != 0)
 		{
 			delete(self);
@@ -251,207 +251,207 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.cn.co* SecondListIteratorAssign(std.cn.co* self, std.cn.co* other)
+	internal static unsafe std.second_list.iterator* SecondListIteratorAssign(std.second_list.iterator* self, std.second_list.iterator* other)
 	{
 		// The base assign copies the container registration. The node pointer at byte 8 has to be
 		// copied separately, or the target keeps its old position.
-		SecondListIteratorBaseAssign((std.cp*)self, (std.cp*)other);
+		SecondListIteratorBaseAssign((std.second_list_iterator_base*)self, (std.second_list_iterator_base*)other);
 		*((int*)self + 2) = *((int*)other + 2);
-		std.cn.co* result = self;
+		std.second_list.iterator* result = self;
 		return result;
 	}
 
-	internal static unsafe std.cj.ck* FirstListIteratorAssign(std.cj.ck* self, std.cj.ck* other)
+	internal static unsafe std.first_list.iterator* FirstListIteratorAssign(std.first_list.iterator* self, std.first_list.iterator* other)
 	{
-		FirstListIteratorBaseAssign((std.cl*)self, (std.cl*)other);
+		FirstListIteratorBaseAssign((std.first_list_iterator_base*)self, (std.first_list_iterator_base*)other);
 		*((int*)self + 2) = *((int*)other + 2);
-		std.cj.ck* result = self;
+		std.first_list.iterator* result = self;
 		return result;
 	}
 
-	internal static unsafe std.cr.cs* ThirdListIteratorAssign(std.cr.cs* self, std.cr.cs* other)
+	internal static unsafe std.third_list.iterator* ThirdListIteratorAssign(std.third_list.iterator* self, std.third_list.iterator* other)
 	{
-		ThirdListIteratorBaseAssign((std.ct*)self, (std.ct*)other);
+		ThirdListIteratorBaseAssign((std.third_list_iterator_base*)self, (std.third_list_iterator_base*)other);
 		*((int*)self + 2) = *((int*)other + 2);
-		std.cr.cs* result = self;
+		std.third_list.iterator* result = self;
 		return result;
 	}
 
-	internal static unsafe void TreeStorageBaseDestructor(std.cy* self)
+	internal static unsafe void TreeStorageBaseDestructor(std.tree_storage_base* self)
 	{
-		TreeNodeStorageDestructor((std.cz*)self);
+		TreeNodeStorageDestructor((std.tree_node_storage*)self);
 	}
 
-	internal static unsafe std.cp* SecondListIteratorBaseAssign(std.cp* self, std.cp* other)
+	internal static unsafe std.second_list_iterator_base* SecondListIteratorBaseAssign(std.second_list_iterator_base* self, std.second_list_iterator_base* other)
 	{
-		SecondListIteratorCoreAssign((std.cq*)self, (std.cq*)other);
-		std.cp* result = self;
+		SecondListIteratorCoreAssign((std.second_list_iterator_core*)self, (std.second_list_iterator_core*)other);
+		std.second_list_iterator_base* result = self;
 		return result;
 	}
 
-	internal static unsafe std.cl* FirstListIteratorBaseAssign(std.cl* self, std.cl* other)
+	internal static unsafe std.first_list_iterator_base* FirstListIteratorBaseAssign(std.first_list_iterator_base* self, std.first_list_iterator_base* other)
 	{
-		FirstListIteratorCoreAssign((std.cm*)self, (std.cm*)other);
-		std.cl* result = self;
+		FirstListIteratorCoreAssign((std.first_list_iterator_core*)self, (std.first_list_iterator_core*)other);
+		std.first_list_iterator_base* result = self;
 		return result;
 	}
 
-	internal static unsafe std.ct* ThirdListIteratorBaseAssign(std.ct* self, std.ct* other)
+	internal static unsafe std.third_list_iterator_base* ThirdListIteratorBaseAssign(std.third_list_iterator_base* self, std.third_list_iterator_base* other)
 	{
-		ThirdListIteratorCoreAssign((std.cu*)self, (std.cu*)other);
-		std.ct* result = self;
+		ThirdListIteratorCoreAssign((std.third_list_iterator_core*)self, (std.third_list_iterator_core*)other);
+		std.third_list_iterator_base* result = self;
 		return result;
 	}
 
-	internal static unsafe void TreeNodeStorageDestructor(std.cz* self)
+	internal static unsafe void TreeNodeStorageDestructor(std.tree_node_storage* self)
 	{
-		TreeAllocatorBaseDestructor((std.da*)self);
+		TreeAllocatorBaseDestructor((std.tree_allocator_base*)self);
 	}
 
-	internal static unsafe std.cq* SecondListIteratorCoreAssign(std.cq* self, std.cq* other)
+	internal static unsafe std.second_list_iterator_core* SecondListIteratorCoreAssign(std.second_list_iterator_core* self, std.second_list_iterator_core* other)
 	{
-		awe((std._Iterator_base*)self, (std._Iterator_base*)other);
-		std.cq* result = self;
+		IteratorBaseAdopt((std._Iterator_base*)self, (std._Iterator_base*)other);
+		std.second_list_iterator_core* result = self;
 		return result;
 	}
 
-	internal static unsafe std.cm* FirstListIteratorCoreAssign(std.cm* self, std.cm* other)
+	internal static unsafe std.first_list_iterator_core* FirstListIteratorCoreAssign(std.first_list_iterator_core* self, std.first_list_iterator_core* other)
 	{
-		awe((std._Iterator_base*)self, (std._Iterator_base*)other);
-		std.cm* result = self;
+		IteratorBaseAdopt((std._Iterator_base*)self, (std._Iterator_base*)other);
+		std.first_list_iterator_core* result = self;
 		return result;
 	}
 
-	internal static unsafe std.cu* ThirdListIteratorCoreAssign(std.cu* self, std.cu* other)
+	internal static unsafe std.third_list_iterator_core* ThirdListIteratorCoreAssign(std.third_list_iterator_core* self, std.third_list_iterator_core* other)
 	{
-		awe((std._Iterator_base*)self, (std._Iterator_base*)other);
-		std.cu* result = self;
+		IteratorBaseAdopt((std._Iterator_base*)self, (std._Iterator_base*)other);
+		std.third_list_iterator_core* result = self;
 		return result;
 	}
 
-	internal static unsafe void TreeAllocatorBaseDestructor(std.da* self)
+	internal static unsafe void TreeAllocatorBaseDestructor(std.tree_allocator_base* self)
 	{
-		ContainerBaseDestructor((std.dh*)self);
+		ContainerBaseDestructor((std.container_base*)self);
 	}
 
-	internal static unsafe std.cw* TreeNodeValue(std.cz._Node* _Pnode)
+	internal static unsafe std.pair* TreeNodeValue(std.tree_node_storage._Node* _Pnode)
 	{
-		std.cw* result = (std.cw*)((byte*)_Pnode + 12);
+		std.pair* result = (std.pair*)((byte*)_Pnode + 12);
 		return result;
 	}
 
-	internal static unsafe std.cz._Node** TreeLeftmost(std.cg* tree)
+	internal static unsafe std.tree_node_storage._Node** TreeLeftmost(std.tree* tree)
 	{
-		std.cz._Node** result = NodeLeft(*(std.cz._Node**)((byte*)tree + 20));
+		std.tree_node_storage._Node** result = NodeLeft(*(std.tree_node_storage._Node**)((byte*)tree + 20));
 		return result;
 	}
 
-	internal static unsafe void ContainerBaseDestructor(std.dh* self)
+	internal static unsafe void ContainerBaseDestructor(std.container_base* self)
 	{
-		clp((std._Container_base_secure*)self);
+		ContainerBaseSecureDestructor((std._Container_base_secure*)self);
 	}
 
-	internal static unsafe std.db* AllocatorConstruct(std.db* self)
+	internal static unsafe std.allocator* AllocatorConstruct(std.allocator* self)
 	{
 		return self;
 	}
 
-	internal static unsafe std.di._Node** IconListNodeNext(std.di._Node* _Pnode)
+	internal static unsafe std.icon_list._Node** IconListNodeNext(std.icon_list._Node* _Pnode)
 	{
-		std.di._Node** result = (std.di._Node**)_Pnode;
+		std.icon_list._Node** result = (std.icon_list._Node**)_Pnode;
 		return result;
 	}
 
-	internal static unsafe UPnPCpLib.IconParam* IconListNodeValue(std.di._Node* _Pnode)
+	internal static unsafe UPnPCpLib.IconParam* IconListNodeValue(std.icon_list._Node* _Pnode)
 	{
 		UPnPCpLib.IconParam* result = (UPnPCpLib.IconParam*)((byte*)_Pnode + 8);
 		return result;
 	}
 
-	internal static unsafe std.dj._Node** ServiceListNodeNext(std.dj._Node* _Pnode)
+	internal static unsafe std.service_list._Node** ServiceListNodeNext(std.service_list._Node* _Pnode)
 	{
-		std.dj._Node** result = (std.dj._Node**)_Pnode;
+		std.service_list._Node** result = (std.service_list._Node**)_Pnode;
 		return result;
 	}
 
-	internal static unsafe UPnPCpLib.Service** ServiceListNodeValue(std.dj._Node* _Pnode)
+	internal static unsafe UPnPCpLib.Service** ServiceListNodeValue(std.service_list._Node* _Pnode)
 	{
 		UPnPCpLib.Service** result = (UPnPCpLib.Service**)((byte*)_Pnode + 8);
 		return result;
 	}
 
-	internal static unsafe std.dk._Node** DeviceListNodeNext(std.dk._Node* _Pnode)
+	internal static unsafe std.device_list._Node** DeviceListNodeNext(std.device_list._Node* _Pnode)
 	{
-		std.dk._Node** result = (std.dk._Node**)_Pnode;
+		std.device_list._Node** result = (std.device_list._Node**)_Pnode;
 		return result;
 	}
 
-	internal static unsafe UPnPCpLib.Device** DeviceListNodeValue(std.dk._Node* _Pnode)
+	internal static unsafe UPnPCpLib.Device** DeviceListNodeValue(std.device_list._Node* _Pnode)
 	{
 		UPnPCpLib.Device** result = (UPnPCpLib.Device**)((byte*)_Pnode + 8);
 		return result;
 	}
 
-	internal static unsafe std.cg.iterator* TreeIteratorConstruct(std.cg.iterator* self, std.cz._Node* _Pnode, std.cg* _Plist)
+	internal static unsafe std.tree.iterator* TreeIteratorConstruct(std.tree.iterator* self, std.tree_node_storage._Node* _Pnode, std.tree* _Plist)
 	{
-		aqn((std.cg.const_iterator*)self, _Pnode, _Plist);
+		TreeConstIteratorConstruct((std.tree.const_iterator*)self, _Pnode, _Plist);
 		return self;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool SecondEnumeratorNotAtEnd(FindManagerWrapper.bi* self)
+	internal static unsafe bool SecondEnumeratorNotAtEnd(FindManagerWrapper.SecondEnumerator* self)
 	{
 		// An enumerator holds its current iterator at byte 0 and its end iterator at byte 12. It
 		// is not at end while the two differ.
-		bool result = SecondListIteratorNotEqual((std.cn.co*)self, (std.cn.co*)((byte*)self + 12));
+		bool result = SecondListIteratorNotEqual((std.second_list.iterator*)self, (std.second_list.iterator*)((byte*)self + 12));
 		return result;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool FirstEnumeratorNotAtEnd(FindManagerWrapper.bh* self)
+	internal static unsafe bool FirstEnumeratorNotAtEnd(FindManagerWrapper.FirstEnumerator* self)
 	{
-		bool result = FirstListIteratorNotEqual((std.cj.ck*)self, (std.cj.ck*)((byte*)self + 12));
+		bool result = FirstListIteratorNotEqual((std.first_list.iterator*)self, (std.first_list.iterator*)((byte*)self + 12));
 		return result;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool ThirdEnumeratorNotAtEnd(FindManagerWrapper.bg* self)
+	internal static unsafe bool ThirdEnumeratorNotAtEnd(FindManagerWrapper.ThirdEnumerator* self)
 	{
-		bool result = ThirdListIteratorNotEqual((std.cr.cs*)self, (std.cr.cs*)((byte*)self + 12));
+		bool result = ThirdListIteratorNotEqual((std.third_list.iterator*)self, (std.third_list.iterator*)((byte*)self + 12));
 		return result;
 	}
 
-	internal static unsafe std.cl* FirstListIteratorBaseConstruct(std.cl* self)
+	internal static unsafe std.first_list_iterator_base* FirstListIteratorBaseConstruct(std.first_list_iterator_base* self)
 	{
-		FirstListIteratorCoreConstruct((std.cm*)self);
+		FirstListIteratorCoreConstruct((std.first_list_iterator_core*)self);
 		return self;
 	}
 
-	internal static unsafe std.cp* SecondListIteratorBaseConstruct(std.cp* self)
+	internal static unsafe std.second_list_iterator_base* SecondListIteratorBaseConstruct(std.second_list_iterator_base* self)
 	{
-		SecondListIteratorCoreConstruct((std.cq*)self);
+		SecondListIteratorCoreConstruct((std.second_list_iterator_core*)self);
 		return self;
 	}
 
-	internal static unsafe std.ct* ThirdListIteratorBaseConstruct(std.ct* self)
+	internal static unsafe std.third_list_iterator_base* ThirdListIteratorBaseConstruct(std.third_list_iterator_base* self)
 	{
-		ThirdListIteratorCoreConstruct((std.cu*)self);
+		ThirdListIteratorCoreConstruct((std.third_list_iterator_core*)self);
 		return self;
 	}
 
-	internal static unsafe std.cm* FirstListIteratorCoreConstruct(std.cm* self)
+	internal static unsafe std.first_list_iterator_core* FirstListIteratorCoreConstruct(std.first_list_iterator_core* self)
 	{
 		IteratorBaseConstruct((std._Iterator_base*)self);
 		return self;
 	}
 
-	internal static unsafe std.cq* SecondListIteratorCoreConstruct(std.cq* self)
+	internal static unsafe std.second_list_iterator_core* SecondListIteratorCoreConstruct(std.second_list_iterator_core* self)
 	{
 		IteratorBaseConstruct((std._Iterator_base*)self);
 		return self;
 	}
 
-	internal static unsafe std.cu* ThirdListIteratorCoreConstruct(std.cu* self)
+	internal static unsafe std.third_list_iterator_core* ThirdListIteratorCoreConstruct(std.third_list_iterator_core* self)
 	{
 		IteratorBaseConstruct((std._Iterator_base*)self);
 		return self;
@@ -461,27 +461,27 @@ internal partial class Module1
 	/// Node layout: left at 0, parent at 4, right at 8, value at 12, color byte at 76, nil flag at
 	/// 77. These offsets must match every helper here.
 	/// </summary>
-	internal static unsafe sbyte* NodeIsNil(std.cz._Node* _Pnode)
+	internal static unsafe sbyte* NodeIsNil(std.tree_node_storage._Node* _Pnode)
 	{
 		sbyte* result = (sbyte*)((byte*)_Pnode + 77);
 		return result;
 	}
 
-	internal static unsafe std.cz._Node** NodeLeft(std.cz._Node* _Pnode)
+	internal static unsafe std.tree_node_storage._Node** NodeLeft(std.tree_node_storage._Node* _Pnode)
 	{
-		std.cz._Node** result = (std.cz._Node**)_Pnode;
+		std.tree_node_storage._Node** result = (std.tree_node_storage._Node**)_Pnode;
 		return result;
 	}
 
-	internal static unsafe std.cz._Node** NodeParent(std.cz._Node* _Pnode)
+	internal static unsafe std.tree_node_storage._Node** NodeParent(std.tree_node_storage._Node* _Pnode)
 	{
-		std.cz._Node** result = (std.cz._Node**)((byte*)_Pnode + 4);
+		std.tree_node_storage._Node** result = (std.tree_node_storage._Node**)((byte*)_Pnode + 4);
 		return result;
 	}
 
-	internal static unsafe std.cz._Node** NodeRight(std.cz._Node* _Pnode)
+	internal static unsafe std.tree_node_storage._Node** NodeRight(std.tree_node_storage._Node* _Pnode)
 	{
-		std.cz._Node** result = (std.cz._Node**)((byte*)_Pnode + 8);
+		std.tree_node_storage._Node** result = (std.tree_node_storage._Node**)((byte*)_Pnode + 8);
 		return result;
 	}
 
@@ -490,13 +490,13 @@ internal partial class Module1
 	/// (byte 24). The header must be allocated and flagged nil before its own links are pointed
 	/// back at it. An empty tree is one whose root, leftmost and rightmost are all the header.
 	/// </summary>
-	internal static unsafe void TreeInit(std.cg* tree)
+	internal static unsafe void TreeInit(std.tree* tree)
 	{
-		*(std.cz._Node**)((byte*)tree + 20) = aus(tree);
-		*NodeIsNil(*(std.cz._Node**)((byte*)tree + 20)) = 1;
-		*TreeRoot(tree) = *(std.cz._Node**)((byte*)tree + 20);
-		*TreeLeftmost(tree) = *(std.cz._Node**)((byte*)tree + 20);
-		*TreeRightmost(tree) = *(std.cz._Node**)((byte*)tree + 20);
+		*(std.tree_node_storage._Node**)((byte*)tree + 20) = TreeAllocateHeader(tree);
+		*NodeIsNil(*(std.tree_node_storage._Node**)((byte*)tree + 20)) = 1;
+		*TreeRoot(tree) = *(std.tree_node_storage._Node**)((byte*)tree + 20);
+		*TreeLeftmost(tree) = *(std.tree_node_storage._Node**)((byte*)tree + 20);
+		*TreeRightmost(tree) = *(std.tree_node_storage._Node**)((byte*)tree + 20);
 		*((int*)tree + 6) = 0;
 	}
 
@@ -504,34 +504,34 @@ internal partial class Module1
 	/// Follows left links until the next one is the nil header. The argument itself must be a real
 	/// node, because the loop never checks it.
 	/// </summary>
-	internal static unsafe std.cz._Node* TreeMin(std.cz._Node* _Pnode)
+	internal static unsafe std.tree_node_storage._Node* TreeMin(std.tree_node_storage._Node* _Pnode)
 	{
 		while (*NodeIsNil(*NodeLeft(_Pnode)) == 0)
 		{
 			_Pnode = *NodeLeft(_Pnode);
 		}
-		std.cz._Node* result = _Pnode;
+		std.tree_node_storage._Node* result = _Pnode;
 		return result;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.db* AllocatorCopy(std.db* self, std.db* other)
+	internal static unsafe std.allocator* AllocatorCopy(std.allocator* self, std.allocator* other)
 	{
 		return self;
 	}
 
-	internal static unsafe void NodeAllocatorDeallocate(std.dl* allocator, std.cz._Node* _Ptr, uint count)
+	internal static unsafe void NodeAllocatorDeallocate(std.node_allocator* allocator, std.tree_node_storage._Node* _Ptr, uint count)
 	{
 		delete(_Ptr);
 	}
 
-	internal static unsafe void NodePointerAllocatorDestroy(std.dm* allocator, std.cz._Node** _Ptr)
+	internal static unsafe void NodePointerAllocatorDestroy(std.node_pointer_allocator* allocator, std.tree_node_storage._Node** _Ptr)
 	{
 		NodePointerDestroy(_Ptr);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool FirstListIteratorNotEqual(std.cj.ck* self, std.cj.ck* _Right)
+	internal static unsafe bool FirstListIteratorNotEqual(std.first_list.iterator* self, std.first_list.iterator* _Right)
 	{
 		int num;
 		if (!FirstListIteratorEqual(self, _Right))
@@ -547,7 +547,7 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool SecondListIteratorNotEqual(std.cn.co* self, std.cn.co* _Right)
+	internal static unsafe bool SecondListIteratorNotEqual(std.second_list.iterator* self, std.second_list.iterator* _Right)
 	{
 		int num;
 		if (!SecondListIteratorEqual(self, _Right))
@@ -563,7 +563,7 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool ThirdListIteratorNotEqual(std.cr.cs* self, std.cr.cs* _Right)
+	internal static unsafe bool ThirdListIteratorNotEqual(std.third_list.iterator* self, std.third_list.iterator* _Right)
 	{
 		int num;
 		if (!ThirdListIteratorEqual(self, _Right))
@@ -578,13 +578,13 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.ch* TreeIteratorBaseConstruct(std.ch* self)
+	internal static unsafe std.tree_iterator_base* TreeIteratorBaseConstruct(std.tree_iterator_base* self)
 	{
-		TreeIteratorCoreConstruct((std.ci*)self);
+		TreeIteratorCoreConstruct((std.tree_iterator_core*)self);
 		return self;
 	}
 
-	internal static unsafe std.ci* TreeIteratorCoreConstruct(std.ci* self)
+	internal static unsafe std.tree_iterator_core* TreeIteratorCoreConstruct(std.tree_iterator_core* self)
 	{
 		IteratorBaseConstruct((std._Iterator_base*)self);
 		return self;
@@ -595,19 +595,19 @@ internal partial class Module1
 	/// afterward is the header reset to the empty state with count 0, so no link is left pointing
 	/// at freed memory.
 	/// </summary>
-	internal static unsafe void TreeClear(std.cg* tree)
+	internal static unsafe void TreeClear(std.tree* tree)
 	{
-		avc(tree, tree, null);
+		TreeOrphanIterators(tree, tree, null);
 		TreeErase(tree, *TreeRoot(tree));
-		*TreeRoot(tree) = *(std.cz._Node**)((byte*)tree + 20);
+		*TreeRoot(tree) = *(std.tree_node_storage._Node**)((byte*)tree + 20);
 		*((int*)tree + 6) = 0;
-		*TreeLeftmost(tree) = *(std.cz._Node**)((byte*)tree + 20);
-		*TreeRightmost(tree) = *(std.cz._Node**)((byte*)tree + 20);
+		*TreeLeftmost(tree) = *(std.tree_node_storage._Node**)((byte*)tree + 20);
+		*TreeRightmost(tree) = *(std.tree_node_storage._Node**)((byte*)tree + 20);
 	}
 
-	internal static unsafe std.cz._Node** TreeRightmost(std.cg* tree)
+	internal static unsafe std.tree_node_storage._Node** TreeRightmost(std.tree* tree)
 	{
-		std.cz._Node** result = NodeRight(*(std.cz._Node**)((byte*)tree + 20));
+		std.tree_node_storage._Node** result = NodeRight(*(std.tree_node_storage._Node**)((byte*)tree + 20));
 		return result;
 	}
 
@@ -615,19 +615,19 @@ internal partial class Module1
 	/// The root is kept in the header's parent link, leftmost in its left link and rightmost in its
 	/// right link. This lets begin and end be found without walking the tree.
 	/// </summary>
-	internal static unsafe std.cz._Node** TreeRoot(std.cg* tree)
+	internal static unsafe std.tree_node_storage._Node** TreeRoot(std.tree* tree)
 	{
-		std.cz._Node** result = NodeParent(*(std.cz._Node**)((byte*)tree + 20));
+		std.tree_node_storage._Node** result = NodeParent(*(std.tree_node_storage._Node**)((byte*)tree + 20));
 		return result;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool FirstListIteratorEqual(std.cj.ck* self, std.cj.ck* _Right)
+	internal static unsafe bool FirstListIteratorEqual(std.first_list.iterator* self, std.first_list.iterator* _Right)
 	{
 		// The first call runs before comparing, then equality is decided only by the node pointer
 		// at byte 8. Two iterators on the same node compare equal whatever their container link
 		// says.
-		avi(self, _Right);
+		FirstListIteratorCompatible(self, _Right);
 		int num;
 		if (*((int*)self + 2) == *((int*)_Right + 2))
 		{
@@ -642,9 +642,9 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool SecondListIteratorEqual(std.cn.co* self, std.cn.co* _Right)
+	internal static unsafe bool SecondListIteratorEqual(std.second_list.iterator* self, std.second_list.iterator* _Right)
 	{
-		avj(self, _Right);
+		SecondListIteratorCompatible(self, _Right);
 		int num;
 		if (*((int*)self + 2) == *((int*)_Right + 2))
 		{
@@ -659,9 +659,9 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool ThirdListIteratorEqual(std.cr.cs* self, std.cr.cs* _Right)
+	internal static unsafe bool ThirdListIteratorEqual(std.third_list.iterator* self, std.third_list.iterator* _Right)
 	{
-		avk(self, _Right);
+		ThirdListIteratorCompatible(self, _Right);
 		int num;
 		if (*((int*)self + 2) == *((int*)_Right + 2))
 		{
@@ -676,13 +676,13 @@ internal partial class Module1
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.cg.iterator* TreeIteratorCopy(std.cg.iterator* self, std.cg.iterator* other)
+	internal static unsafe std.tree.iterator* TreeIteratorCopy(std.tree.iterator* self, std.tree.iterator* other)
 	{
-		aqn((std.cg.const_iterator*)self, (std.cg.const_iterator*)other);
+		TreeConstIteratorCopy((std.tree.const_iterator*)self, (std.tree.const_iterator*)other);
 		return self;
 	}
 
-	internal static unsafe sbyte* NodeColor(std.cz._Node* _Pnode)
+	internal static unsafe sbyte* NodeColor(std.tree_node_storage._Node* _Pnode)
 	{
 		sbyte* result = (sbyte*)((byte*)_Pnode + 76);
 		return result;
@@ -693,15 +693,15 @@ internal partial class Module1
 	/// right-hand depth only. Each node is destroyed (its value at byte 12) and then deallocated.
 	/// Stops at the nil header, so an empty tree frees nothing.
 	/// </summary>
-	internal static unsafe void TreeErase(std.cg* tree, std.cz._Node* _Rootnode)
+	internal static unsafe void TreeErase(std.tree* tree, std.tree_node_storage._Node* _Rootnode)
 	{
-		std.cz._Node* ptr = _Rootnode;
+		std.tree_node_storage._Node* ptr = _Rootnode;
 		while (*NodeIsNil(ptr) == 0)
 		{
 			TreeErase(tree, *NodeRight(ptr));
 			ptr = *NodeLeft(ptr);
-			NodeAllocatorDestroy((std.dl*)((byte*)tree + 8), _Rootnode);
-			NodeAllocatorDeallocate((std.dl*)((byte*)tree + 8), _Rootnode, 1u);
+			NodeAllocatorDestroy((std.node_allocator*)((byte*)tree + 8), _Rootnode);
+			NodeAllocatorDeallocate((std.node_allocator*)((byte*)tree + 8), _Rootnode, 1u);
 			_Rootnode = ptr;
 		}
 	}
@@ -711,9 +711,9 @@ internal partial class Module1
 	/// be nil. The parent links are updated before the child's left pointer is overwritten, and the
 	/// root slot is updated when _Wherenode was the root.
 	/// </summary>
-	internal static unsafe void TreeRotateLeft(std.cg* tree, std.cz._Node* _Wherenode)
+	internal static unsafe void TreeRotateLeft(std.tree* tree, std.tree_node_storage._Node* _Wherenode)
 	{
-		std.cz._Node* ptr = *NodeRight(_Wherenode);
+		std.tree_node_storage._Node* ptr = *NodeRight(_Wherenode);
 		*NodeRight(_Wherenode) = *NodeLeft(ptr);
 		if (*NodeIsNil(*NodeLeft(ptr)) == 0)
 		{
@@ -739,22 +739,22 @@ internal partial class Module1
 	/// <summary>
 	/// Mirror of TreeMin on right links, with the same precondition.
 	/// </summary>
-	internal static unsafe std.cz._Node* TreeMax(std.cz._Node* _Pnode)
+	internal static unsafe std.tree_node_storage._Node* TreeMax(std.tree_node_storage._Node* _Pnode)
 	{
 		while (*NodeIsNil(*NodeRight(_Pnode)) == 0)
 		{
 			_Pnode = *NodeRight(_Pnode);
 		}
-		std.cz._Node* result = _Pnode;
+		std.tree_node_storage._Node* result = _Pnode;
 		return result;
 	}
 
 	/// <summary>
 	/// Mirror of TreeRotateLeft. The left child must not be nil.
 	/// </summary>
-	internal static unsafe void TreeRotateRight(std.cg* tree, std.cz._Node* _Wherenode)
+	internal static unsafe void TreeRotateRight(std.tree* tree, std.tree_node_storage._Node* _Wherenode)
 	{
-		std.cz._Node* ptr = *NodeLeft(_Wherenode);
+		std.tree_node_storage._Node* ptr = *NodeLeft(_Wherenode);
 		*NodeLeft(_Wherenode) = *NodeRight(ptr);
 		if (*NodeIsNil(*NodeRight(ptr)) == 0)
 		{
@@ -777,35 +777,35 @@ internal partial class Module1
 		*NodeParent(_Wherenode) = ptr;
 	}
 
-	internal static unsafe std.cz._Node* NodeAllocatorAllocate(std.dl* allocator, uint _Count)
+	internal static unsafe std.tree_node_storage._Node* NodeAllocatorAllocate(std.node_allocator* allocator, uint _Count)
 	{
-		std.cz._Node* result = avr(_Count, null);
+		std.tree_node_storage._Node* result = NodeAllocate(_Count, null);
 		return result;
 	}
 
-	internal static unsafe void NodeAllocatorDestroy(std.dl* allocator, std.cz._Node* _Ptr)
+	internal static unsafe void NodeAllocatorDestroy(std.node_allocator* allocator, std.tree_node_storage._Node* _Ptr)
 	{
 		DestroyNode(_Ptr);
 	}
 
-	internal static unsafe void NodePointerAllocatorConstruct(std.dm* allocator, std.cz._Node** _Ptr, std.cz._Node** _Val)
+	internal static unsafe void NodePointerAllocatorConstruct(std.node_pointer_allocator* allocator, std.tree_node_storage._Node** _Ptr, std.tree_node_storage._Node** _Val)
 	{
 		ConstructNodePointer(_Ptr, _Val);
 	}
 
-	internal static unsafe std.cz._Node* TreeConstIteratorNode(std.cg.const_iterator* self)
+	internal static unsafe std.tree_node_storage._Node* TreeConstIteratorNode(std.tree.const_iterator* self)
 	{
-		std.cz._Node* result = *(std.cz._Node**)((byte*)self + 8);
+		std.tree_node_storage._Node* result = *(std.tree_node_storage._Node**)((byte*)self + 8);
 		return result;
 	}
 
-	internal static unsafe std.dh* ContainerBaseConstruct(std.dh* self, std.db* allocator)
+	internal static unsafe std.container_base* ContainerBaseConstruct(std.container_base* self, std.allocator* allocator)
 	{
-		cll((std._Container_base_secure*)self);
+		ContainerBaseSecureConstruct((std._Container_base_secure*)self);
 		return self;
 	}
 
-	internal static unsafe void NodePointerDestroy(std.cz._Node** _Ptr)
+	internal static unsafe void NodePointerDestroy(std.tree_node_storage._Node** _Ptr)
 	{
 	}
 
@@ -820,26 +820,26 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe std.dm* NodePointerAllocatorFromAllocator(std.dm* self, std.db* other)
+	internal static unsafe std.node_pointer_allocator* NodePointerAllocatorFromAllocator(std.node_pointer_allocator* self, std.allocator* other)
 	{
 		return self;
 	}
 
-	internal static unsafe std.dl* NodeAllocatorFromAllocator(std.dl* self, std.db* other)
+	internal static unsafe std.node_allocator* NodeAllocatorFromAllocator(std.node_allocator* self, std.allocator* other)
 	{
 		return self;
 	}
 
-	internal static unsafe void DestroyNode(std.cz._Node* _Ptr)
+	internal static unsafe void DestroyNode(std.tree_node_storage._Node* _Ptr)
 	{
 		NodeScalarDelete(_Ptr, 0u);
 	}
 
-	internal static unsafe void ConstructNodePointer(std.cz._Node** _Ptr, std.cz._Node** _Val)
+	internal static unsafe void ConstructNodePointer(std.tree_node_storage._Node** _Ptr, std.tree_node_storage._Node** _Val)
 	{
 		// Placement form: @new returns _Where unchanged, so nothing is allocated and the null
 		// check only guards a null destination.
-		std.cz._Node** ptr = (std.cz._Node**)@new(4u, _Ptr);
+		std.tree_node_storage._Node** ptr = (std.tree_node_storage._Node**)@new(4u, _Ptr);
 		if (ptr != null)
 		{
 			*ptr = *_Val;
@@ -850,7 +850,7 @@ internal partial class Module1
 	/// Bit 1 of flags decides whether the memory itself is freed. With 0, as DestroyNode passes,
 	/// only the contained value is destroyed and the storage is left to the allocator.
 	/// </summary>
-	internal static unsafe void* NodeScalarDelete(std.cz._Node* node, uint flags)
+	internal static unsafe void* NodeScalarDelete(std.tree_node_storage._Node* node, uint flags)
 	{
 		NodeDestructor(node);
 		if ((flags & 1u) != 0)
@@ -861,9 +861,9 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void NodeDestructor(std.cz._Node* node)
+	internal static unsafe void NodeDestructor(std.tree_node_storage._Node* node)
 	{
-		avw((std.cw*)((byte*)node + 12));
+		PairDestructor((std.pair*)((byte*)node + 12));
 	}
 
 	internal static unsafe void* @new(uint size, void* _Where)
@@ -884,7 +884,7 @@ internal partial class Module1
 	{
 		*((int*)self) = 0;
 		*((int*)self + 1) = 0;
-		awe(self, _Right);
+		IteratorBaseAdopt(self, _Right);
 		return self;
 	}
 
@@ -892,46 +892,46 @@ internal partial class Module1
 	{
 		// The GCHandle for the managed manager sits at byte 8 of the client. Access gives the
 		// object raising the event and Value gives the sender, which here are the same object.
-		ManagerHandleAccess((ec*)((byte*)client + 8)).raise_OnStartFind(ManagerHandleValue((ec*)((byte*)client + 8)), new FindManagerWrapper.StartFindArgs(findid));
+		ManagerHandleAccess((ManagerHandle*)((byte*)client + 8)).raise_OnStartFind(ManagerHandleValue((ManagerHandle*)((byte*)client + 8)), new FindManagerWrapper.StartFindArgs(findid));
 	}
 
 	internal static unsafe void FinderClientStopFind(FindManagerWrapper.FinderClient* client, int findid, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool iscancelled)
 	{
-		ManagerHandleAccess((ec*)((byte*)client + 8)).raise_OnStopFind(ManagerHandleValue((ec*)((byte*)client + 8)), new FindManagerWrapper.StopFindArgs(findid, iscancelled));
+		ManagerHandleAccess((ManagerHandle*)((byte*)client + 8)).raise_OnStopFind(ManagerHandleValue((ManagerHandle*)((byte*)client + 8)), new FindManagerWrapper.StopFindArgs(findid, iscancelled));
 	}
 
 	internal static unsafe void FinderClientAddDevice(FindManagerWrapper.FinderClient* client, int findid, UPnPCpLib.Device* dev, int devindex)
 	{
 		// Wraps the native device pointer in a new DeviceNet for each event. Handlers see a fresh
 		// wrapper every time, even for the same device.
-		ManagerHandleAccess((ec*)((byte*)client + 8)).raise_OnAddDevice(ManagerHandleValue((ec*)((byte*)client + 8)), new FindManagerWrapper.AddDeviceArgs(findid, new FindManagerWrapper.DeviceNet(dev), devindex));
+		ManagerHandleAccess((ManagerHandle*)((byte*)client + 8)).raise_OnAddDevice(ManagerHandleValue((ManagerHandle*)((byte*)client + 8)), new FindManagerWrapper.AddDeviceArgs(findid, new FindManagerWrapper.DeviceNet(dev), devindex));
 	}
 
-	internal static unsafe void FinderClientRemoveDevice(FindManagerWrapper.FinderClient* client, int findid, std.g* devudn, std.g* friendlyname, int removedindex)
+	internal static unsafe void FinderClientRemoveDevice(FindManagerWrapper.FinderClient* client, int findid, std.wstring* devudn, std.wstring* friendlyname, int removedindex)
 	{
 		// The native strings are copied into managed strings before the event is raised. Handlers
 		// therefore never keep a pointer into native memory.
-		ManagerHandleAccess((ec*)((byte*)client + 8)).raise_OnRemoveDevice(ManagerHandleValue((ec*)((byte*)client + 8)), new FindManagerWrapper.RemoveDeviceArgs(findid, new string(cls(devudn)), new string(cls(friendlyname)), removedindex));
+		ManagerHandleAccess((ManagerHandle*)((byte*)client + 8)).raise_OnRemoveDevice(ManagerHandleValue((ManagerHandle*)((byte*)client + 8)), new FindManagerWrapper.RemoveDeviceArgs(findid, new string(WideStringCStr(devudn)), new string(WideStringCStr(friendlyname)), removedindex));
 	}
 
-	internal static unsafe void FinderClientServiceVariableChanged(FindManagerWrapper.FinderClient* client, UPnPCpLib.Service* srv, std.g* varname, std.g* varvalue)
+	internal static unsafe void FinderClientServiceVariableChanged(FindManagerWrapper.FinderClient* client, UPnPCpLib.Service* srv, std.wstring* varname, std.wstring* varvalue)
 	{
 		// These two service callbacks read the manager handle 4 bytes past the pointer they
 		// receive, not 8 like the finder callbacks. The offsets must stay in step with the pointer
 		// each callback is invoked with, or the handle read is garbage.
-		ManagerHandleAccess((ec*)((byte*)client + (-4 + 8))).raise_OnServiceVariableChanged(ManagerHandleValue((ec*)((byte*)client + (-4 + 8))), new FindManagerWrapper.ServiceVariableChangedArgs(new FindManagerWrapper.ServiceNet(srv), new string(cls(varname)), new string(cls(varvalue))));
+		ManagerHandleAccess((ManagerHandle*)((byte*)client + (-4 + 8))).raise_OnServiceVariableChanged(ManagerHandleValue((ManagerHandle*)((byte*)client + (-4 + 8))), new FindManagerWrapper.ServiceVariableChangedArgs(new FindManagerWrapper.ServiceNet(srv), new string(WideStringCStr(varname)), new string(WideStringCStr(varvalue))));
 	}
 
 	internal static unsafe void FinderClientServiceInstanceDied(FindManagerWrapper.FinderClient* client, UPnPCpLib.Service* srv)
 	{
-		ManagerHandleAccess((ec*)((byte*)client + (-4 + 8))).raise_OnServiceInstanceDied(ManagerHandleValue((ec*)((byte*)client + (-4 + 8))), new FindManagerWrapper.ServiceInstanceDiedArgs(new FindManagerWrapper.ServiceNet(srv)));
+		ManagerHandleAccess((ManagerHandle*)((byte*)client + (-4 + 8))).raise_OnServiceInstanceDied(ManagerHandleValue((ManagerHandle*)((byte*)client + (-4 + 8))), new FindManagerWrapper.ServiceInstanceDiedArgs(new FindManagerWrapper.ServiceNet(srv)));
 	}
 
 	/// <summary>
 	/// Same handle scheme as DeviceHandleConstruct, holding a FindManagerNet. The slot is read as a
 	/// 32-bit int everywhere below.
 	/// </summary>
-	internal static unsafe ec* ManagerHandleConstruct(ec* self, FindManagerWrapper.FindManagerNet t)
+	internal static unsafe ManagerHandle* ManagerHandleConstruct(ManagerHandle* self, FindManagerWrapper.FindManagerNet t)
 	{
 		System.IntPtr intPtr = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)t);
 		*((void**)self) = intPtr.ToPointer();
@@ -939,7 +939,7 @@ internal partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough()]
-	internal static unsafe void ManagerHandleDestructor(ec* self)
+	internal static unsafe void ManagerHandleDestructor(ManagerHandle* self)
 	{
 		IntPtr ptr = new System.IntPtr(*((int*)self));
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)ptr;
@@ -950,9 +950,9 @@ internal partial class Module1
 	}
 
 	[System.Diagnostics.DebuggerStepThrough()]
-	internal static unsafe ec* ManagerHandleAssign(ec* self, FindManagerWrapper.FindManagerNet t)
+	internal static unsafe ManagerHandle* ManagerHandleAssign(ManagerHandle* self, FindManagerWrapper.FindManagerNet t)
 	{
-		ec* result;
+		ManagerHandle* result;
 		IntPtr ptr = new System.IntPtr(*((int*)self));
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)ptr;
 		// Reuses the handle already allocated, so it must have been constructed first.
@@ -961,7 +961,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe FindManagerWrapper.FindManagerNet ManagerHandleValue(ec* self)
+	internal static unsafe FindManagerWrapper.FindManagerNet ManagerHandleValue(ManagerHandle* self)
 	{
 		FindManagerWrapper.FindManagerNet result;
 		IntPtr ptr = new System.IntPtr(*((int*)self));
@@ -970,7 +970,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe FindManagerWrapper.FindManagerNet ManagerHandleAccess(ec* self)
+	internal static unsafe FindManagerWrapper.FindManagerNet ManagerHandleAccess(ManagerHandle* self)
 	{
 		FindManagerWrapper.FindManagerNet result;
 		IntPtr ptr = new System.IntPtr(*((int*)self));
@@ -979,38 +979,38 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe void FourthListIteratorDestructor(std.et* self)
+	internal static unsafe void FourthListIteratorDestructor(std.fourth_list_iterator* self)
 	{
-		FourthListIteratorBaseDestructor((std.eu*)self);
+		FourthListIteratorBaseDestructor((std.fourth_list_iterator_base*)self);
 	}
 
-	internal static unsafe void FourthListIteratorBaseDestructor(std.eu* self)
+	internal static unsafe void FourthListIteratorBaseDestructor(std.fourth_list_iterator_base* self)
 	{
-		FourthListIteratorCoreDestructor((std.ev*)self);
+		FourthListIteratorCoreDestructor((std.fourth_list_iterator_core*)self);
 	}
 
-	internal static unsafe void FourthListIteratorCoreDestructor(std.ev* self)
+	internal static unsafe void FourthListIteratorCoreDestructor(std.fourth_list_iterator_core* self)
 	{
-		awb((std._Iterator_base*)self);
+		IteratorBaseOrphan((std._Iterator_base*)self);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.eu* FourthListIteratorBaseCopy(std.eu* self, std.eu* other)
+	internal static unsafe std.fourth_list_iterator_base* FourthListIteratorBaseCopy(std.fourth_list_iterator_base* self, std.fourth_list_iterator_base* other)
 	{
-		FourthListIteratorCoreCopy((std.ev*)self, (std.ev*)other);
+		FourthListIteratorCoreCopy((std.fourth_list_iterator_core*)self, (std.fourth_list_iterator_core*)other);
 		return self;
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	internal static unsafe std.ev* FourthListIteratorCoreCopy(std.ev* self, std.ev* other)
+	internal static unsafe std.fourth_list_iterator_core* FourthListIteratorCoreCopy(std.fourth_list_iterator_core* self, std.fourth_list_iterator_core* other)
 	{
 		IteratorBaseCopy((std._Iterator_base*)self, (std._Iterator_base*)other);
 		return self;
 	}
 
-	internal static unsafe void* FourthEnumeratorScalarDelete(FindManagerWrapper.eb* self, uint flags)
+	internal static unsafe void* FourthEnumeratorScalarDelete(FindManagerWrapper.FourthEnumerator* self, uint flags)
 	{
-		axj(self);
+		FourthEnumeratorDestructor(self);
 		if ((flags & 1u) != 0)
 		{
 			delete(self);
@@ -1019,49 +1019,49 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.et* FourthListIteratorAssign(std.et* self, std.et* other)
+	internal static unsafe std.fourth_list_iterator* FourthListIteratorAssign(std.fourth_list_iterator* self, std.fourth_list_iterator* other)
 	{
-		FourthListIteratorBaseAssign((std.eu*)self, (std.eu*)other);
+		FourthListIteratorBaseAssign((std.fourth_list_iterator_base*)self, (std.fourth_list_iterator_base*)other);
 		*((int*)self + 2) = *((int*)other + 2);
-		std.et* result = self;
+		std.fourth_list_iterator* result = self;
 		return result;
 	}
 
-	internal static unsafe std.eu* FourthListIteratorBaseAssign(std.eu* self, std.eu* other)
+	internal static unsafe std.fourth_list_iterator_base* FourthListIteratorBaseAssign(std.fourth_list_iterator_base* self, std.fourth_list_iterator_base* other)
 	{
-		FourthListIteratorCoreAssign((std.ev*)self, (std.ev*)other);
-		std.eu* result = self;
+		FourthListIteratorCoreAssign((std.fourth_list_iterator_core*)self, (std.fourth_list_iterator_core*)other);
+		std.fourth_list_iterator_base* result = self;
 		return result;
 	}
 
-	internal static unsafe std.ev* FourthListIteratorCoreAssign(std.ev* self, std.ev* other)
+	internal static unsafe std.fourth_list_iterator_core* FourthListIteratorCoreAssign(std.fourth_list_iterator_core* self, std.fourth_list_iterator_core* other)
 	{
-		awe((std._Iterator_base*)self, (std._Iterator_base*)other);
-		std.ev* result = self;
+		IteratorBaseAdopt((std._Iterator_base*)self, (std._Iterator_base*)other);
+		std.fourth_list_iterator_core* result = self;
 		return result;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool FourthEnumeratorNotAtEnd(FindManagerWrapper.eb* self)
+	internal static unsafe bool FourthEnumeratorNotAtEnd(FindManagerWrapper.FourthEnumerator* self)
 	{
-		bool result = FourthListIteratorNotEqual((std.et*)self, (std.et*)((byte*)self + 12));
+		bool result = FourthListIteratorNotEqual((std.fourth_list_iterator*)self, (std.fourth_list_iterator*)((byte*)self + 12));
 		return result;
 	}
 
-	internal static unsafe std.eu* FourthListIteratorBaseConstruct(std.eu* self)
+	internal static unsafe std.fourth_list_iterator_base* FourthListIteratorBaseConstruct(std.fourth_list_iterator_base* self)
 	{
-		FourthListIteratorCoreConstruct((std.ev*)self);
+		FourthListIteratorCoreConstruct((std.fourth_list_iterator_core*)self);
 		return self;
 	}
 
-	internal static unsafe std.ev* FourthListIteratorCoreConstruct(std.ev* self)
+	internal static unsafe std.fourth_list_iterator_core* FourthListIteratorCoreConstruct(std.fourth_list_iterator_core* self)
 	{
 		IteratorBaseConstruct((std._Iterator_base*)self);
 		return self;
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool FourthListIteratorNotEqual(std.et* self, std.et* _Right)
+	internal static unsafe bool FourthListIteratorNotEqual(std.fourth_list_iterator* self, std.fourth_list_iterator* _Right)
 	{
 		int num;
 		if (!FourthListIteratorEqual(self, _Right))
@@ -1077,9 +1077,9 @@ internal partial class Module1
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	internal static unsafe bool FourthListIteratorEqual(std.et* self, std.et* _Right)
+	internal static unsafe bool FourthListIteratorEqual(std.fourth_list_iterator* self, std.fourth_list_iterator* _Right)
 	{
-		axr(self, _Right);
+		FourthListIteratorCompatible(self, _Right);
 		int num;
 		if (*((int*)self + 2) == *((int*)_Right + 2))
 		{
@@ -1115,7 +1115,7 @@ internal partial class Module1
 		return result;
 	}
 
-	internal static unsafe std.g._Has_debug_it* HasDebugItConstruct(std.g._Has_debug_it* self, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool _Val)
+	internal static unsafe std.wstring._Has_debug_it* HasDebugItConstruct(std.wstring._Has_debug_it* self, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool _Val)
 	{
 		*(bool*)self = _Val;
 		return self;
@@ -1132,13 +1132,13 @@ internal partial class Module1
 
 	internal static unsafe sbyte* LogicErrorWhat(std.logic_error* self)
 	{
-		sbyte* result = clx((std.f*)((byte*)self + 12));
+		sbyte* result = NarrowStringCStr((std.@string*)((byte*)self + 12));
 		return result;
 	}
 
 	internal static unsafe sbyte* RuntimeErrorWhat(std.runtime_error* self)
 	{
-		sbyte* result = clx((std.f*)((byte*)self + 12));
+		sbyte* result = NarrowStringCStr((std.@string*)((byte*)self + 12));
 		return result;
 	}
 
@@ -1152,9 +1152,9 @@ internal partial class Module1
 		return self;
 	}
 
-	internal static unsafe CMarkup.MCD_CSTR* McdCstrConstruct(CMarkup.MCD_CSTR* self, std.g* s)
+	internal static unsafe CMarkup.MCD_CSTR* McdCstrConstruct(CMarkup.MCD_CSTR* self, std.wstring* s)
 	{
-		*((char**)self) = cls(s);
+		*((char**)self) = WideStringCStr(s);
 		return self;
 	}
 
@@ -1166,7 +1166,7 @@ internal partial class Module1
 
 	internal static unsafe void MarkupResetPos(CMarkup* markup)
 	{
-		bae(markup, 0, 0, 0);
+		MarkupSetPos(markup, 0, 0, 0);
 	}
 
 	/// <summary>

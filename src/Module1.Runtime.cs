@@ -4,14 +4,14 @@ using System.Runtime.InteropServices;
 
 internal partial class Module1
 {
-	internal static int apm;
-	internal static unsafe void* aqb;
-	internal static int aqc;
+	internal static int initializedCount;
+	internal static unsafe void* lockObjectHandle;
+	internal static int lockCount;
 	// The encoded exit list pointers are kept as void*: Mono cannot load fields typed as
 	// function pointers.
-	internal static unsafe void* apz;
-	internal static unsafe void* aqa;
-	internal static uint apy;
+	internal static unsafe void* __onexitbegin_m;
+	internal static unsafe void* __onexitend_m;
+	internal static uint __exit_list_size;
 	internal static unsafe void* __onexitbegin_app_domain;
 	internal static unsafe void* __onexitend_app_domain;
 	internal static uint __exit_list_size_app_domain;
@@ -23,7 +23,7 @@ internal partial class Module1
 	/// </summary>
 	unsafe static Module1()
 	{
-		b.LanguageSupport languageSupport;
+		CrtImplementationDetails.LanguageSupport languageSupport;
 		ConstructLanguageSupport(&languageSupport);
 		try
 		{
@@ -35,10 +35,10 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void ckf(b.LanguageSupport* e)
+	internal static unsafe void InitializeExitList(CrtImplementationDetails.LanguageSupport* e)
 	{
-		// The default domain keeps its list in apz and aqa, any other domain in the app-domain
-		// fields.
+		// The default domain keeps its list in __onexitbegin_m and __onexitend_m, any other
+		// domain in the app-domain fields.
 		if (AppDomain.CurrentDomain.IsDefaultAppDomain())
 		{
 			if (_initatexit_m() == 0)
@@ -52,12 +52,12 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe void ckk(b.LanguageSupport* e, Exception ex)
+	internal static unsafe void UndoInitialize(CrtImplementationDetails.LanguageSupport* e, Exception ex)
 	{
-		System.Threading.Interlocked.Decrement(ref apm);
+		System.Threading.Interlocked.Decrement(ref initializedCount);
 	}
 
-	internal static void cpe(string message, Exception inner)
+	internal static void ThrowModuleLoadException(string message, Exception inner)
 	{
 		throw new System.IO.FileLoadException(message, inner);
 	}
@@ -67,25 +67,25 @@ internal partial class Module1
 		Environment.FailFast(null);
 	}
 
-	internal static unsafe void ckv(object value)
+	internal static unsafe void StoreLockObject(object value)
 	{
-		aqb = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+		lockObjectHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
-	internal static unsafe object ckw()
+	internal static unsafe object GetLockObject()
 	{
 		object result = null;
-		if (aqb != null)
+		if (lockObjectHandle != null)
 		{
-			result = GCHandle.FromIntPtr(new IntPtr(aqb)).Target;
+			result = GCHandle.FromIntPtr(new IntPtr(lockObjectHandle)).Target;
 		}
 		return result;
 	}
 
-	internal static unsafe void ckx()
+	internal static unsafe void ReleaseLockObject()
 	{
-		GCHandle.FromIntPtr(new IntPtr(aqb)).Free();
-		aqb = null;
+		GCHandle.FromIntPtr(new IntPtr(lockObjectHandle)).Free();
+		lockObjectHandle = null;
 	}
 
 	internal static unsafe void* _encode_pointer(void* ptr)
@@ -116,12 +116,12 @@ internal partial class Module1
 		Marshal.FreeHGlobal(new IntPtr(ptr));
 	}
 
-	internal static unsafe char* cls(std.g* self)
+	internal static unsafe char* WideStringCStr(std.wstring* self)
 	{
 		return self->_Bx;
 	}
 
-	internal static unsafe sbyte* clx(std.f* self)
+	internal static unsafe sbyte* NarrowStringCStr(std.@string* self)
 	{
 		return self->_Bx;
 	}
@@ -129,7 +129,7 @@ internal partial class Module1
 	/// <summary>
 	/// Replaces the text of a wide string with a null-terminated copy of value.
 	/// </summary>
-	internal static unsafe void WideStringAssign(std.g* self, string value)
+	internal static unsafe void WideStringAssign(std.wstring* self, string value)
 	{
 		WideStringDestructor(self);
 		self->_Bx = (char*)@new((uint)(value.Length + 1) * 2);
@@ -140,21 +140,21 @@ internal partial class Module1
 		self->_Mysize = value.Length;
 	}
 
-	internal static unsafe void WideStringDestructor(std.g* self)
+	internal static unsafe void WideStringDestructor(std.wstring* self)
 	{
 		delete(self->_Bx);
 		self->_Bx = null;
 		self->_Mysize = 0;
 	}
 
-	internal static unsafe void bae(CMarkup* markup, int iPosParent, int iPos, int iPosChild)
+	internal static unsafe void MarkupSetPos(CMarkup* markup, int iPosParent, int iPos, int iPosChild)
 	{
 		markup->m_iPosParent = iPosParent;
 		markup->m_iPos = iPos;
 		markup->m_iPosChild = iPosChild;
 	}
 
-	internal static unsafe void cll(std._Container_base_secure* self)
+	internal static unsafe void ContainerBaseSecureConstruct(std._Container_base_secure* self)
 	{
 		*((int*)self) = 0;
 	}
@@ -162,11 +162,11 @@ internal partial class Module1
 	/// <summary>
 	/// Orphans every iterator still registered with the container.
 	/// </summary>
-	internal static unsafe void clp(std._Container_base_secure* self)
+	internal static unsafe void ContainerBaseSecureDestructor(std._Container_base_secure* self)
 	{
 		while (*((int*)self) != 0)
 		{
-			awb((std._Iterator_base*)*((int*)self));
+			IteratorBaseOrphan((std._Iterator_base*)*((int*)self));
 		}
 	}
 
@@ -174,7 +174,7 @@ internal partial class Module1
 	/// Unlinks the iterator from its container's chain (slot 1 links the next one) and clears its
 	/// container slot.
 	/// </summary>
-	internal static unsafe void awb(std._Iterator_base* self)
+	internal static unsafe void IteratorBaseOrphan(std._Iterator_base* self)
 	{
 		if (IteratorBaseHasContainer(self))
 		{
@@ -195,11 +195,11 @@ internal partial class Module1
 	/// <summary>
 	/// The iterator leaves its container and joins the one of _Right at the head of its chain.
 	/// </summary>
-	internal static unsafe void awe(std._Iterator_base* self, std._Iterator_base* _Right)
+	internal static unsafe void IteratorBaseAdopt(std._Iterator_base* self, std._Iterator_base* _Right)
 	{
 		if (*((int*)self) != *((int*)_Right))
 		{
-			awb(self);
+			IteratorBaseOrphan(self);
 			if (IteratorBaseHasContainer(_Right))
 			{
 				int* container = (int*)IteratorBaseContainer(_Right);
@@ -213,9 +213,9 @@ internal partial class Module1
 	/// <summary>
 	/// In-order successor. The nil header stays where it is.
 	/// </summary>
-	internal static unsafe void atq(std.cg.const_iterator* self)
+	internal static unsafe void TreeConstIteratorIncrement(std.tree.const_iterator* self)
 	{
-		std.cz._Node* node = TreeConstIteratorNode(self);
+		std.tree_node_storage._Node* node = TreeConstIteratorNode(self);
 		if (*NodeIsNil(node) != 0)
 		{
 			return;
@@ -226,43 +226,43 @@ internal partial class Module1
 		}
 		else
 		{
-			std.cz._Node* parent;
+			std.tree_node_storage._Node* parent;
 			while (*NodeIsNil(parent = *NodeParent(node)) == 0 && node == *NodeRight(parent))
 			{
 				node = parent;
 			}
 			node = parent;
 		}
-		*(std.cz._Node**)((byte*)self + 8) = node;
+		*(std.tree_node_storage._Node**)((byte*)self + 8) = node;
 	}
 
-	internal static unsafe bool atp(std.cg.const_iterator* self, std.cg.const_iterator* _Right)
+	internal static unsafe bool TreeConstIteratorEqual(std.tree.const_iterator* self, std.tree.const_iterator* _Right)
 	{
 		return TreeConstIteratorNode(self) == TreeConstIteratorNode(_Right);
 	}
 
-	internal static unsafe void aqn(std.cg.const_iterator* self, std.cz._Node* _Pnode, std.cg* _Plist)
+	internal static unsafe void TreeConstIteratorConstruct(std.tree.const_iterator* self, std.tree_node_storage._Node* _Pnode, std.tree* _Plist)
 	{
 		// The tree's container base at byte 0 heads the chain of its iterators.
-		TreeIteratorBaseConstruct((std.ch*)self);
+		TreeIteratorBaseConstruct((std.tree_iterator_base*)self);
 		*((int*)self) = (int)_Plist;
 		*((int*)self + 1) = *((int*)_Plist);
 		*((int*)_Plist) = (int)self;
-		*(std.cz._Node**)((byte*)self + 8) = _Pnode;
+		*(std.tree_node_storage._Node**)((byte*)self + 8) = _Pnode;
 	}
 
-	internal static unsafe void aqn(std.cg.const_iterator* self, std.cg.const_iterator* other)
+	internal static unsafe void TreeConstIteratorCopy(std.tree.const_iterator* self, std.tree.const_iterator* other)
 	{
-		TreeIteratorBaseCopy((std.ch*)self, (std.ch*)other);
-		*(std.cz._Node**)((byte*)self + 8) = TreeConstIteratorNode(other);
+		TreeIteratorBaseCopy((std.tree_iterator_base*)self, (std.tree_iterator_base*)other);
+		*(std.tree_node_storage._Node**)((byte*)self + 8) = TreeConstIteratorNode(other);
 	}
 
 	/// <summary>
 	/// A new header node: black, its links cleared until TreeInit points them back at it.
 	/// </summary>
-	internal static unsafe std.cz._Node* aus(std.cg* tree)
+	internal static unsafe std.tree_node_storage._Node* TreeAllocateHeader(std.tree* tree)
 	{
-		std.cz._Node* node = avr(1u, null);
+		std.tree_node_storage._Node* node = NodeAllocate(1u, null);
 		*NodeLeft(node) = null;
 		*NodeParent(node) = null;
 		*NodeRight(node) = null;
@@ -274,15 +274,15 @@ internal partial class Module1
 	/// <summary>
 	/// Orphans the iterators of container that point at node, or all of them when node is null.
 	/// </summary>
-	internal static unsafe void avc(std.cg* tree, std.cg* container, std.cz._Node* node)
+	internal static unsafe void TreeOrphanIterators(std.tree* tree, std.tree* container, std.tree_node_storage._Node* node)
 	{
 		int* link = (int*)container;
 		while (*link != 0)
 		{
 			std._Iterator_base* iterator = (std._Iterator_base*)*link;
-			if (node == null || TreeConstIteratorNode((std.cg.const_iterator*)iterator) == node)
+			if (node == null || TreeConstIteratorNode((std.tree.const_iterator*)iterator) == node)
 			{
-				awb(iterator);
+				IteratorBaseOrphan(iterator);
 			}
 			else
 			{
@@ -291,43 +291,43 @@ internal partial class Module1
 		}
 	}
 
-	internal static unsafe std.cz._Node* avr(uint count, void* hint)
+	internal static unsafe std.tree_node_storage._Node* NodeAllocate(uint count, void* hint)
 	{
-		return (std.cz._Node*)@new(count * (uint)sizeof(std.cz._Node));
+		return (std.tree_node_storage._Node*)@new(count * (uint)sizeof(std.tree_node_storage._Node));
 	}
 
-	internal static unsafe void avw(std.cw* value)
+	internal static unsafe void PairDestructor(std.pair* value)
 	{
 		WideStringDestructor(&value->first);
 		WideStringDestructor(&value->second);
 	}
 
-	internal static unsafe void arn(std.cg* tree)
+	internal static unsafe void TreeDestructor(std.tree* tree)
 	{
 		TreeClear(tree);
-		delete(*(std.cz._Node**)((byte*)tree + 20));
-		TreeStorageDestructor((std.cx*)tree);
+		delete(*(std.tree_node_storage._Node**)((byte*)tree + 20));
+		TreeStorageDestructor((std.tree_storage*)tree);
 	}
 
 	/// <summary>
 	/// List iterators compare only within one container.
 	/// </summary>
-	internal static unsafe void avi(std.cj.ck* self, std.cj.ck* _Right)
+	internal static unsafe void FirstListIteratorCompatible(std.first_list.iterator* self, std.first_list.iterator* _Right)
 	{
 		Debug.Assert(*((int*)self) == *((int*)_Right), "list iterators incompatible");
 	}
 
-	internal static unsafe void avj(std.cn.co* self, std.cn.co* _Right)
+	internal static unsafe void SecondListIteratorCompatible(std.second_list.iterator* self, std.second_list.iterator* _Right)
 	{
 		Debug.Assert(*((int*)self) == *((int*)_Right), "list iterators incompatible");
 	}
 
-	internal static unsafe void avk(std.cr.cs* self, std.cr.cs* _Right)
+	internal static unsafe void ThirdListIteratorCompatible(std.third_list.iterator* self, std.third_list.iterator* _Right)
 	{
 		Debug.Assert(*((int*)self) == *((int*)_Right), "list iterators incompatible");
 	}
 
-	internal static unsafe void axr(std.et* self, std.et* _Right)
+	internal static unsafe void FourthListIteratorCompatible(std.fourth_list_iterator* self, std.fourth_list_iterator* _Right)
 	{
 		Debug.Assert(*((int*)self) == *((int*)_Right), "list iterators incompatible");
 	}
@@ -336,27 +336,27 @@ internal partial class Module1
 	/// An enumerator helper holds its current iterator at byte 0 and its end iterator at byte 12;
 	/// destroying it destroys both.
 	/// </summary>
-	internal static unsafe void ass(FindManagerWrapper.bi* self)
+	internal static unsafe void SecondEnumeratorDestructor(FindManagerWrapper.SecondEnumerator* self)
 	{
-		SecondListIteratorDestructor((std.cn.co*)((byte*)self + 12));
-		SecondListIteratorDestructor((std.cn.co*)self);
+		SecondListIteratorDestructor((std.second_list.iterator*)((byte*)self + 12));
+		SecondListIteratorDestructor((std.second_list.iterator*)self);
 	}
 
-	internal static unsafe void ast(FindManagerWrapper.bg* self)
+	internal static unsafe void ThirdEnumeratorDestructor(FindManagerWrapper.ThirdEnumerator* self)
 	{
-		ThirdListIteratorDestructor((std.cr.cs*)((byte*)self + 12));
-		ThirdListIteratorDestructor((std.cr.cs*)self);
+		ThirdListIteratorDestructor((std.third_list.iterator*)((byte*)self + 12));
+		ThirdListIteratorDestructor((std.third_list.iterator*)self);
 	}
 
-	internal static unsafe void asu(FindManagerWrapper.bh* self)
+	internal static unsafe void FirstEnumeratorDestructor(FindManagerWrapper.FirstEnumerator* self)
 	{
-		FirstListIteratorDestructor((std.cj.ck*)((byte*)self + 12));
-		FirstListIteratorDestructor((std.cj.ck*)self);
+		FirstListIteratorDestructor((std.first_list.iterator*)((byte*)self + 12));
+		FirstListIteratorDestructor((std.first_list.iterator*)self);
 	}
 
-	internal static unsafe void axj(FindManagerWrapper.eb* self)
+	internal static unsafe void FourthEnumeratorDestructor(FindManagerWrapper.FourthEnumerator* self)
 	{
-		FourthListIteratorDestructor((std.et*)((byte*)self + 12));
-		FourthListIteratorDestructor((std.et*)self);
+		FourthListIteratorDestructor((std.fourth_list_iterator*)((byte*)self + 12));
+		FourthListIteratorDestructor((std.fourth_list_iterator*)self);
 	}
 }

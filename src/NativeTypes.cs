@@ -3,10 +3,10 @@ using System.Runtime.InteropServices;
 namespace std
 {
     /// <summary>
-    /// A set of strings over the tree cg.
+    /// A set of strings over a tree.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct cf
+    internal struct set
     {
     }
 
@@ -15,7 +15,7 @@ namespace std
     /// byte 24. The iterators hold container links as ints at 0 and 4 and the node at 8.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct cg
+    internal struct tree
     {
         [StructLayout(LayoutKind.Sequential, Size = 12)]
         internal struct iterator
@@ -32,12 +32,12 @@ namespace std
     /// Tree iterator bases. Each holds the two int slots of _Iterator_base.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct ch
+    internal struct tree_iterator_base
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct ci
+    internal struct tree_iterator_core
     {
     }
 
@@ -45,82 +45,82 @@ namespace std
     /// The four list-iterator families. Each iterator is the _Iterator_base slots with the node
     /// copied as an int at byte 8; the bases are the slots alone.
     /// </summary>
-    internal struct cj
+    internal struct first_list
     {
         [StructLayout(LayoutKind.Sequential, Size = 12)]
-        internal struct ck
+        internal struct iterator
         {
         }
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct cl
+    internal struct first_list_iterator_base
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct cm
+    internal struct first_list_iterator_core
     {
     }
 
-    internal struct cn
+    internal struct second_list
     {
         [StructLayout(LayoutKind.Sequential, Size = 12)]
-        internal struct co
+        internal struct iterator
         {
         }
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct cp
+    internal struct second_list_iterator_base
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct cq
+    internal struct second_list_iterator_core
     {
     }
 
-    internal struct cr
+    internal struct third_list
     {
         [StructLayout(LayoutKind.Sequential, Size = 12)]
-        internal struct cs
+        internal struct iterator
         {
         }
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct ct
+    internal struct third_list_iterator_base
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct cu
+    internal struct third_list_iterator_core
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct et
+    internal struct fourth_list_iterator
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct eu
+    internal struct fourth_list_iterator_base
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct ev
+    internal struct fourth_list_iterator_core
     {
     }
 
     /// <summary>
     /// The tree's value: a pair of wide strings.
     /// </summary>
-    internal struct cw
+    internal struct pair
     {
-        internal g first;
-        internal g second;
+        internal wstring first;
+        internal wstring second;
     }
 
     /// <summary>
@@ -128,17 +128,17 @@ namespace std
     /// and the nil flag at 77.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct cx
+    internal struct tree_storage
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct cy
+    internal struct tree_storage_base
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct cz
+    internal struct tree_node_storage
     {
         [StructLayout(LayoutKind.Sequential, Size = 78)]
         internal struct _Node
@@ -147,16 +147,16 @@ namespace std
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 28)]
-    internal struct da
+    internal struct tree_allocator_base
     {
     }
 
-    internal struct db
+    internal struct allocator
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct dh
+    internal struct container_base
     {
     }
 
@@ -164,7 +164,7 @@ namespace std
     /// The device, service and icon lists. Nodes keep the next link at byte 0 and the value at
     /// byte 8, and the list keeps its first node and its size.
     /// </summary>
-    internal unsafe struct di
+    internal unsafe struct icon_list
     {
         internal _Node* _Myhead;
         internal int _Mysize;
@@ -176,7 +176,7 @@ namespace std
         }
     }
 
-    internal unsafe struct dj
+    internal unsafe struct service_list
     {
         internal _Node* _Myhead;
         internal int _Mysize;
@@ -188,7 +188,7 @@ namespace std
         }
     }
 
-    internal unsafe struct dk
+    internal unsafe struct device_list
     {
         internal _Node* _Myhead;
         internal int _Mysize;
@@ -200,11 +200,11 @@ namespace std
         }
     }
 
-    internal struct dl
+    internal struct node_allocator
     {
     }
 
-    internal struct dm
+    internal struct node_pointer_allocator
     {
     }
 
@@ -212,7 +212,7 @@ namespace std
     /// Wide string of 32 bytes: its null-terminated UTF-16 buffer at byte 0 and its length at 8.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
-    internal unsafe struct g
+    internal unsafe struct wstring
     {
         internal char* _Bx;
         internal int _Mysize;
@@ -224,10 +224,10 @@ namespace std
     }
 
     /// <summary>
-    /// Narrow string, laid out as g with a byte buffer.
+    /// Narrow string, laid out as wstring with a byte buffer.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 32)]
-    internal unsafe struct f
+    internal unsafe struct @string
     {
         internal sbyte* _Bx;
         internal int _Mysize;
@@ -263,11 +263,11 @@ namespace std
     }
 }
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal struct LanguageSupport
     {
-        internal qr _handle;
+        internal MessageHandle _handle;
     }
 
     internal class ThisModule
@@ -276,20 +276,20 @@ namespace b
 }
 
 /// <summary>
-/// GCHandle slots, one pointer wide: cv holds a DeviceNet, ec a FindManagerNet and qr the message
-/// of a LanguageSupport.
+/// GCHandle slots, one pointer wide: DeviceHandle holds a DeviceNet, ManagerHandle a
+/// FindManagerNet and MessageHandle the message of a LanguageSupport.
 /// </summary>
-internal unsafe struct cv
+internal unsafe struct DeviceHandle
 {
     internal void* _handle;
 }
 
-internal unsafe struct ec
+internal unsafe struct ManagerHandle
 {
     internal void* _handle;
 }
 
-internal unsafe struct qr
+internal unsafe struct MessageHandle
 {
     internal void* _handle;
 }
@@ -319,7 +319,7 @@ internal unsafe struct CMarkup
     [FieldOffset(8)]
     internal int m_iPosChild;
     [FieldOffset(112)]
-    internal std.g m_strDoc;
+    internal std.wstring m_strDoc;
 
     internal struct MCD_CSTR
     {

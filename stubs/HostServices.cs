@@ -10,12 +10,12 @@ internal partial class Module1
 	internal static bool ssdpServiceRunning = true;
 	private static readonly HashSet<long> openFirewallPorts = new HashSet<long>();
 
-	internal static bool buo()
+	internal static bool IsICSConnectionEnabled()
 	{
 		return icsShared;
 	}
 
-	internal static bool buq(bool start)
+	internal static bool ControlSSDPService(bool start)
 	{
 		ssdpServiceRunning = start;
 		return true;
@@ -25,7 +25,7 @@ internal partial class Module1
 	/// 1 when the port is open for the protocol (Any: for either), 0 when closed, -1 for a port
 	/// outside 1..65535.
 	/// </summary>
-	internal static int bur(int port, UPnPCpLib.transport_protocol protocol)
+	internal static int CheckFirewallPortState(int port, UPnPCpLib.transport_protocol protocol)
 	{
 		if (port < 1 || port > 65535)
 		{
@@ -43,7 +43,7 @@ internal partial class Module1
 	/// <summary>
 	/// Opens or closes the ports UPnP needs: UDP 1900 for SSDP and TCP 2869 for events.
 	/// </summary>
-	internal static bool bus(bool open)
+	internal static bool ControlUPnPPorts(bool open)
 	{
 		lock (openFirewallPorts)
 		{

@@ -54,22 +54,22 @@ namespace FindManagerWrapper
     /// Native enumerator helpers: the current iterator at byte 0 and the end iterator at byte 12.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct bi
+    internal struct SecondEnumerator
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct bg
+    internal struct ThirdEnumerator
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct bh
+    internal struct FirstEnumerator
     {
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct eb
+    internal struct FourthEnumerator
     {
     }
 
@@ -78,7 +78,7 @@ namespace FindManagerWrapper
         public unsafe FindManagerNet()
         {
             _fclient = (FinderClient*)Module1.@new((uint)sizeof(FinderClient));
-            Module1.ManagerHandleConstruct((ec*)((byte*)_fclient + 8), this);
+            Module1.ManagerHandleConstruct((ManagerHandle*)((byte*)_fclient + 8), this);
             _finder = Module1.FindManagerConstruct(_fclient, (FinderClient*)((byte*)_fclient + 4));
         }
 
@@ -92,10 +92,10 @@ namespace FindManagerWrapper
         {
             if (_finder != null)
             {
-                Module1.btt(_finder);
+                Module1.FindManagerStop(_finder);
                 Module1.FindManagerDestructor(_finder);
                 _finder = null;
-                Module1.ManagerHandleDestructor((ec*)((byte*)_fclient + 8));
+                Module1.ManagerHandleDestructor((ManagerHandle*)((byte*)_fclient + 8));
                 Module1.delete(_fclient);
                 _fclient = null;
             }
@@ -108,14 +108,14 @@ namespace FindManagerWrapper
         {
             _dev = dev;
             _client = (DeviceNetClient*)Module1.@new((uint)sizeof(DeviceNetClient));
-            Module1.DeviceHandleConstruct((cv*)((byte*)_client + 8), this);
+            Module1.DeviceHandleConstruct((DeviceHandle*)((byte*)_client + 8), this);
         }
 
         private unsafe void cpn()
         {
             if (_client != null)
             {
-                Module1.DeviceHandleDestructor((cv*)((byte*)_client + 8));
+                Module1.DeviceHandleDestructor((DeviceHandle*)((byte*)_client + 8));
                 Module1.delete(_client);
                 _client = null;
             }
@@ -164,41 +164,41 @@ namespace FindManagerWrapper
         }
     }
 
-    internal class hy : IndexEnumerator
+    internal class ActionEnumerator : IndexEnumerator
     {
-        internal hy(ServiceNet owner)
+        internal ActionEnumerator(ServiceNet owner)
             : base(() => owner.ActionsCount, index => owner[index], () => owner.IsCollectionChanged)
         {
         }
     }
 
-    internal class bd : IndexEnumerator
+    internal class ServiceEnumerator : IndexEnumerator
     {
-        internal bd(DeviceNet owner)
+        internal ServiceEnumerator(DeviceNet owner)
             : base(() => owner.ServiceCount, owner.get_Service, () => owner.IsCollectionChanged)
         {
         }
     }
 
-    internal class be : IndexEnumerator
+    internal class IconEnumerator : IndexEnumerator
     {
-        internal be(DeviceNet owner)
+        internal IconEnumerator(DeviceNet owner)
             : base(() => owner.IconCount, index => owner[index], () => owner.IsCollectionChanged)
         {
         }
     }
 
-    internal class bf : IndexEnumerator
+    internal class DeviceEnumerator : IndexEnumerator
     {
-        internal bf(DeviceNet owner)
+        internal DeviceEnumerator(DeviceNet owner)
             : base(() => owner.DeviceCount, owner.get_Device, () => owner.IsCollectionChanged)
         {
         }
     }
 
-    internal class ek : IndexEnumerator
+    internal class FoundDeviceEnumerator : IndexEnumerator
     {
-        internal ek(FindManagerNet owner)
+        internal FoundDeviceEnumerator(FindManagerNet owner)
             : base(() => owner.CollectionSize, index => owner[index], () => owner.IsCollectionChanged)
         {
         }

@@ -29,7 +29,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int argumentcount = Module1.bql(_act);
+                int argumentcount = Module1.ActionArgumentCount(_act);
                 return argumentcount;
             }
         }
@@ -46,7 +46,7 @@ namespace FindManagerWrapper
             // in-argument.
             get
             {
-                int argumentincount = Module1.bqm(_act);
+                int argumentincount = Module1.ActionArgumentInCount(_act);
                 return argumentincount;
             }
         }
@@ -59,7 +59,7 @@ namespace FindManagerWrapper
             {
                 // A new wrapper is created on each call, so two reads do not return the same
                 // object.
-                ServiceNet parentservice = new ServiceNet(Module1.bqk(_act));
+                ServiceNet parentservice = new ServiceNet(Module1.ActionParent(_act));
                 return parentservice;
             }
         }
@@ -97,7 +97,7 @@ namespace FindManagerWrapper
             // changes.
             _collchanged = false;
             IEnumerator GetEnumeratorRet;
-            GetEnumeratorRet = new hy(this);
+            GetEnumeratorRet = new ActionEnumerator(this);
             return GetEnumeratorRet;
         }
 
@@ -112,10 +112,10 @@ namespace FindManagerWrapper
                 ActionNet itemRet;
                 // Out-of-range indexes return null rather than throwing. The count is read again
                 // from native code on every access.
-                if (index < 0 || index >= Module1.bra(_srv))
+                if (index < 0 || index >= Module1.ServiceActionCount(_srv))
                     itemRet = null;
                 else
-                    itemRet = new ActionNet(Module1.brd(_srv, (uint)(index)));
+                    itemRet = new ActionNet(Module1.ServiceActionAt(_srv, (uint)(index)));
                 return itemRet;
             }
         }
@@ -126,7 +126,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int actionscount = Module1.bra(_srv);
+                int actionscount = Module1.ServiceActionCount(_srv);
                 return actionscount;
             }
         }
@@ -151,7 +151,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int lasttransportstatus = Module1.brg(_srv);
+                int lasttransportstatus = Module1.ServiceLastTransportStatus(_srv);
                 return lasttransportstatus;
             }
         }
@@ -162,7 +162,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                DeviceNet parentdevice = new DeviceNet(Module1.brh(_srv));
+                DeviceNet parentdevice = new DeviceNet(Module1.ServiceParent(_srv));
                 return parentdevice;
             }
         }
@@ -300,8 +300,8 @@ namespace FindManagerWrapper
         /// </summary>
         internal unsafe IconParamNet(UPnPCpLib.IconParam* icoparam)
         {
-            Url = new string(Module1.cls((std.g*)icoparam));
-            Mime = new string(Module1.cls((std.g*)((byte*)icoparam + 32)));
+            Url = new string(Module1.WideStringCStr((std.wstring*)icoparam));
+            Mime = new string(Module1.WideStringCStr((std.wstring*)((byte*)icoparam + 32)));
             Width = *(int*)((byte*)icoparam + 64);
             Height = *(int*)((byte*)icoparam + 68);
             Depth = *(int*)((byte*)icoparam + 72);
@@ -332,15 +332,15 @@ namespace FindManagerWrapper
             get
             {
                 DeviceNet parentdeviceRet;
-                // bst reports whether this is a root device. A root device has no parent, so null
+                // DeviceIsRoot reports whether this is a root device. A root device has no parent, so null
                 // is returned.
-                if (Module1.bst(_dev))
+                if (Module1.DeviceIsRoot(_dev))
                 {
                     parentdeviceRet = null;
                 }
                 else
                 {
-                    parentdeviceRet = new DeviceNet(Module1.bsr(_dev));
+                    parentdeviceRet = new DeviceNet(Module1.DeviceParent(_dev));
                 }
                 DeviceNet parentdevice = parentdeviceRet;
                 return parentdevice;
@@ -356,7 +356,7 @@ namespace FindManagerWrapper
             // but as a different object.
             get
             {
-                DeviceNet rootdevice = new DeviceNet(Module1.bss(_dev));
+                DeviceNet rootdevice = new DeviceNet(Module1.DeviceRoot(_dev));
                 return rootdevice;
             }
         }
@@ -368,7 +368,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool isroot = Module1.bst(_dev);
+                bool isroot = Module1.DeviceIsRoot(_dev);
                 return isroot;
             }
         }
@@ -379,8 +379,8 @@ namespace FindManagerWrapper
         {
             string getdocumentcontentRet;
             // The document content string is read from byte offset 112 of the object returned by
-            // btb. This offset is tied to the native layout.
-            getdocumentcontentRet = new string(Module1.cls((std.g*)((byte*)Module1.btb(_dev) + 112)));
+            // DeviceDocument. This offset is tied to the native layout.
+            getdocumentcontentRet = new string(Module1.WideStringCStr((std.wstring*)((byte*)Module1.DeviceDocument(_dev) + 112)));
             return getdocumentcontentRet;
         }
         /// <summary>
@@ -393,13 +393,13 @@ namespace FindManagerWrapper
             DeviceNet deviceRet;
             // The empty check comes first, so count and index lookups are not made on an empty
             // collection. Out-of-range indexes give null.
-            if (Module1.bsl(_dev) || index >= Module1.bsh(_dev) || index < 0)
+            if (Module1.DeviceNestedEmpty(_dev) || index >= Module1.DeviceNestedCount(_dev) || index < 0)
             {
                 deviceRet = null;
             }
             else
             {
-                deviceRet = new DeviceNet(Module1.bsk(_dev, (uint)index));
+                deviceRet = new DeviceNet(Module1.DeviceNestedAt(_dev, (uint)index));
             }
             return deviceRet;
         }
@@ -410,7 +410,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int devicecountRet = Module1.bsh(_dev);
+                int devicecountRet = Module1.DeviceNestedCount(_dev);
                 return devicecountRet;
             }
         }
@@ -422,7 +422,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool isdevicecollectionemptyRet = Module1.bsl(_dev);
+                bool isdevicecollectionemptyRet = Module1.DeviceNestedEmpty(_dev);
                 return isdevicecollectionemptyRet;
             }
         }
@@ -436,13 +436,13 @@ namespace FindManagerWrapper
             ServiceNet serviceRet;
             // Unlike devices and icons, there is no empty check here. The count alone sets the
             // valid range.
-            if (index >= Module1.bsc(_dev) || index < 0)
+            if (index >= Module1.DeviceServiceCount(_dev) || index < 0)
             {
                 serviceRet = null;
             }
             else
             {
-                serviceRet = new ServiceNet(Module1.bsf(_dev, (uint)index));
+                serviceRet = new ServiceNet(Module1.DeviceServiceAt(_dev, (uint)index));
             }
 
             return serviceRet;
@@ -454,7 +454,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int servicecountRet = Module1.bsc(_dev);
+                int servicecountRet = Module1.DeviceServiceCount(_dev);
                 return servicecountRet;
             }
         }
@@ -470,10 +470,10 @@ namespace FindManagerWrapper
                 IconParamNet itemRet;
                 // Icons follow the same pattern as devices. An empty collection or a bad index
                 // gives null.
-                if (Module1.bsp(_dev) || index >= Module1.bsm(_dev) || index < 0)
+                if (Module1.DeviceIconsEmpty(_dev) || index >= Module1.DeviceIconCount(_dev) || index < 0)
                     itemRet = null;
                 else
-                    itemRet = new IconParamNet(Module1.bso(_dev, (uint)index));
+                    itemRet = new IconParamNet(Module1.DeviceIconAt(_dev, (uint)index));
                 return itemRet;
             }
         }
@@ -484,7 +484,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int iconcount = Module1.bsm(_dev);
+                int iconcount = Module1.DeviceIconCount(_dev);
                 return iconcount;
             }
         }
@@ -496,7 +496,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool isiconcollectionemptyRet = Module1.bsp(_dev);
+                bool isiconcollectionemptyRet = Module1.DeviceIconsEmpty(_dev);
                 return isiconcollectionemptyRet;
             }
         }
@@ -533,19 +533,19 @@ namespace FindManagerWrapper
             {
                 case EnumSwitch.Services:
                     {
-                        GetEnumeratorRet = new bd(this);
+                        GetEnumeratorRet = new ServiceEnumerator(this);
                         
                         break;
                     }
                 case EnumSwitch.Icons:
                     {
-                        GetEnumeratorRet = new be(this);
+                        GetEnumeratorRet = new IconEnumerator(this);
                         
                         break;
                     }
                 default:
                     {
-                        GetEnumeratorRet = new bf(this);
+                        GetEnumeratorRet = new DeviceEnumerator(this);
                         
                         break;
                     }
@@ -1069,7 +1069,7 @@ namespace FindManagerWrapper
         {
             bool startRet;
             // Returns the native result directly. Events may be raised before this returns.
-            startRet = Module1.bts(_finder);
+            startRet = Module1.FindManagerStart(_finder);
             return startRet;
         }
         ///<include href="XML_Comments1.xml" path="Comments/StopFind"/>
@@ -1077,7 +1077,7 @@ namespace FindManagerWrapper
         public unsafe bool Stop()
         {
             bool stopRet;
-            stopRet = Module1.btt(_finder);
+            stopRet = Module1.FindManagerStop(_finder);
             return stopRet;
         }
         ///<include href="XML_Comments1.xml" path="Comments/GetEnumerator"/>
@@ -1087,7 +1087,7 @@ namespace FindManagerWrapper
             // Resets the flag, so that adds or removes during enumeration can be detected by the
             // enumerator.
             this._collchanged = false;
-            GetEnumeratorRet = new ek(this);
+            GetEnumeratorRet = new FoundDeviceEnumerator(this);
             return GetEnumeratorRet;
         }
         ///<include href="XML_Comments1.xml" path="Comments/ItemIndex"/>
@@ -1099,11 +1099,11 @@ namespace FindManagerWrapper
                 DeviceNet itemRet;
                 // An empty collection or an index outside the range gives null. The size is read
                 // again on each access, because devices can arrive or leave at any time.
-                if (Module1.bua(_finder) || index < 0 || index >= Module1.btz(_finder))
+                if (Module1.FindManagerIsEmpty(_finder) || index < 0 || index >= Module1.FindManagerCount(_finder))
                     // return null item
                     itemRet = null;
                 else
-                    itemRet = new DeviceNet(Module1.btx(_finder, (uint)index));
+                    itemRet = new DeviceNet(Module1.FindManagerDeviceAt(_finder, (uint)index));
                 return itemRet;
             }
         }
@@ -1112,7 +1112,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int collectionsize = Module1.btz(_finder);
+                int collectionsize = Module1.FindManagerCount(_finder);
                 return collectionsize;
             }
         }
@@ -1122,7 +1122,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool iscollectionemptyRet = Module1.bua(_finder);
+                bool iscollectionemptyRet = Module1.FindManagerIsEmpty(_finder);
                 return iscollectionemptyRet;
             }
         }
@@ -1131,7 +1131,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int findid = Module1.bub(_finder);
+                int findid = Module1.FindManagerFindId(_finder);
                 return findid;
             }
         }
@@ -1371,7 +1371,7 @@ namespace FindManagerWrapper
         public static bool IsICSConnectionEnabled()
         {
             bool ischsenabledRet;
-            ischsenabledRet = Module1.buo();
+            ischsenabledRet = Module1.IsICSConnectionEnabled();
             return ischsenabledRet;
         }
         ///<include href="XML_Comments1.xml" path="Comments/ControlSSDPService"/>
@@ -1379,7 +1379,7 @@ namespace FindManagerWrapper
         public static bool ControlSSDPService([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool start)
         {
             bool ctrlssdpserviceRet;
-            ctrlssdpserviceRet = Module1.buq(start);
+            ctrlssdpserviceRet = Module1.ControlSSDPService(start);
             return ctrlssdpserviceRet;
         }
         ///<include href="XML_Comments1.xml" path="Comments/CheckFirewall"/>
@@ -1388,7 +1388,7 @@ namespace FindManagerWrapper
             Int32 checkfirewallportstateRet;
             // Protocol is cast directly to the native enum, so the numeric values of the two enums
             // must match.
-            checkfirewallportstateRet = Module1.bur(portNumber, (UPnPCpLib.transport_protocol)protocol);
+            checkfirewallportstateRet = Module1.CheckFirewallPortState(portNumber, (UPnPCpLib.transport_protocol)protocol);
             return checkfirewallportstateRet;
         }
         ///<include href="XML_Comments1.xml" path="Comments/SetFirewallPorts"/>
@@ -1396,7 +1396,7 @@ namespace FindManagerWrapper
         public static bool ControlUPnPPorts([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool open)
         {
             bool controlupnppotsRet;
-            controlupnppotsRet = Module1.bus(open);
+            controlupnppotsRet = Module1.ControlUPnPPorts(open);
             return controlupnppotsRet;
         }
 
@@ -1405,7 +1405,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int devicetypecount = Module1.btp();
+                int devicetypecount = Module1.StandardDeviceTypeCount();
                 return devicetypecount;
             }
         }

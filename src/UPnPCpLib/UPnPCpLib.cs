@@ -12,7 +12,7 @@ namespace UPnPCpLib
     {
         internal FindManagerWrapper.FinderClient* _client;
         internal FindManagerWrapper.FinderClient* _serviceClient;
-        internal std.dk _devices;
+        internal std.device_list _devices;
         internal int _findId;
         internal void* _context;
     }
@@ -24,11 +24,11 @@ namespace UPnPCpLib
     {
         internal Device* _parent;
         internal CMarkup* _doc;
-        internal std.g _udn;
-        internal std.g _friendlyName;
-        internal std.dk _devices;
-        internal std.dj _services;
-        internal std.di _icons;
+        internal std.wstring _udn;
+        internal std.wstring _friendlyName;
+        internal std.device_list _devices;
+        internal std.service_list _services;
+        internal std.icon_list _icons;
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ namespace UPnPCpLib
         internal Action* _actions;
         internal int _actionCount;
         internal int _lastTransportStatus;
-        internal std.g _eventSubUrl;
+        internal std.wstring _eventSubUrl;
     }
 
     internal unsafe struct Action
@@ -53,8 +53,8 @@ namespace UPnPCpLib
 
     internal struct IconParam
     {
-        internal std.g url;
-        internal std.g mime;
+        internal std.wstring url;
+        internal std.wstring mime;
         internal int width;
         internal int height;
         internal int depth;

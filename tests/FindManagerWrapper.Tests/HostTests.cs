@@ -8,8 +8,8 @@ namespace FindManagerWrapper.Tests
         public void ModuleStartSetsUpTheExitListOnce()
         {
             Assert.True(Module1.IsLockInitialized());
-            Assert.Equal(1, Module1.apm);
-            Assert.Equal(32u, Module1.apy + Module1.__exit_list_size_app_domain);
+            Assert.Equal(1, Module1.initializedCount);
+            Assert.Equal(32u, Module1.__exit_list_size + Module1.__exit_list_size_app_domain);
         }
 
         [Fact]

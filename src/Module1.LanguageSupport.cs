@@ -60,7 +60,7 @@ internal partial class Module1
             {
                 UndoInitialize(e, null);
             }
-            ThrowModuleLoadException(GetHandleMessage((MessageHandle*)e), (Exception)null);
+            ThrowModuleLoadException(GetHandleMessage((MessageHandle*)e), null);
         }
     }
 

@@ -133,7 +133,7 @@ internal partial class Module1
 		// Allocates a normal GCHandle and stores its raw value in the first pointer-sized slot.
 		// The DeviceNet stays alive until DeviceHandleDestructor frees the handle, so each
 		// construct must be paired with exactly one destructor.
-		System.IntPtr intPtr = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)t);
+		System.IntPtr intPtr = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(t);
 		*((void**)self) = intPtr.ToPointer();
 		return self;
 	}
@@ -159,7 +159,7 @@ internal partial class Module1
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)ptr;
 		// Retargets the existing handle instead of allocating a new one. No handle is leaked, but
 		// the slot must already hold a live handle.
-		gCHandle.Target = (object)t;
+		gCHandle.Target = t;
 		result = self;
 		return result;
 	}
@@ -196,17 +196,7 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool TreeConstIteratorNotEqual(std.tree.const_iterator* self, std.tree.const_iterator* _Right)
 	{
-		int num;
-		if (!TreeConstIteratorEqual(self, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return !TreeConstIteratorEqual(self, _Right);
 	}
 
 	internal static unsafe void TreeStorageDestructor(std.tree_storage* self)
@@ -225,7 +215,7 @@ internal partial class Module1
 		{
 			delete(self);
 		}
-		void* result = (void*)self;
+		void* result = self;
 		return result;
 	}
 
@@ -236,7 +226,7 @@ internal partial class Module1
 		{
 			delete(self);
 		}
-		void* result = (void*)self;
+		void* result = self;
 		return result;
 	}
 
@@ -247,7 +237,7 @@ internal partial class Module1
 		{
 			delete(self);
 		}
-		void* result = (void*)self;
+		void* result = self;
 		return result;
 	}
 
@@ -533,49 +523,19 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool FirstListIteratorNotEqual(std.first_list.iterator* self, std.first_list.iterator* _Right)
 	{
-		int num;
-		if (!FirstListIteratorEqual(self, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return !FirstListIteratorEqual(self, _Right);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool SecondListIteratorNotEqual(std.second_list.iterator* self, std.second_list.iterator* _Right)
 	{
-		int num;
-		if (!SecondListIteratorEqual(self, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return !SecondListIteratorEqual(self, _Right);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool ThirdListIteratorNotEqual(std.third_list.iterator* self, std.third_list.iterator* _Right)
 	{
-		int num;
-		if (!ThirdListIteratorEqual(self, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return !ThirdListIteratorEqual(self, _Right);
 	}
 
 	internal static unsafe std.tree_iterator_base* TreeIteratorBaseConstruct(std.tree_iterator_base* self)
@@ -628,51 +588,21 @@ internal partial class Module1
 		// at byte 8. Two iterators on the same node compare equal whatever their container link
 		// says.
 		FirstListIteratorCompatible(self, _Right);
-		int num;
-		if (*((int*)self + 2) == *((int*)_Right + 2))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return *((int*)self + 2) == *((int*)_Right + 2);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool SecondListIteratorEqual(std.second_list.iterator* self, std.second_list.iterator* _Right)
 	{
 		SecondListIteratorCompatible(self, _Right);
-		int num;
-		if (*((int*)self + 2) == *((int*)_Right + 2))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return *((int*)self + 2) == *((int*)_Right + 2);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool ThirdListIteratorEqual(std.third_list.iterator* self, std.third_list.iterator* _Right)
 	{
 		ThirdListIteratorCompatible(self, _Right);
-		int num;
-		if (*((int*)self + 2) == *((int*)_Right + 2))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return *((int*)self + 2) == *((int*)_Right + 2);
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -857,7 +787,7 @@ internal partial class Module1
 		{
 			delete(node);
 		}
-		void* result = (void*)node;
+		void* result = node;
 		return result;
 	}
 
@@ -933,7 +863,7 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe ManagerHandle* ManagerHandleConstruct(ManagerHandle* self, FindManagerWrapper.FindManagerNet t)
 	{
-		System.IntPtr intPtr = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc((object)t);
+		System.IntPtr intPtr = (System.IntPtr)System.Runtime.InteropServices.GCHandle.Alloc(t);
 		*((void**)self) = intPtr.ToPointer();
 		return self;
 	}
@@ -956,7 +886,7 @@ internal partial class Module1
 		IntPtr ptr = new System.IntPtr(*((int*)self));
 		System.Runtime.InteropServices.GCHandle gCHandle = (System.Runtime.InteropServices.GCHandle)ptr;
 		// Reuses the handle already allocated, so it must have been constructed first.
-		gCHandle.Target = (object)t;
+		gCHandle.Target = t;
 		result = self;
 		return result;
 	}
@@ -1015,7 +945,7 @@ internal partial class Module1
 		{
 			delete(self);
 		}
-		void* result = (void*)self;
+		void* result = self;
 		return result;
 	}
 
@@ -1063,34 +993,14 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool FourthListIteratorNotEqual(std.fourth_list_iterator* self, std.fourth_list_iterator* _Right)
 	{
-		int num;
-		if (!FourthListIteratorEqual(self, _Right))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return !FourthListIteratorEqual(self, _Right);
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool FourthListIteratorEqual(std.fourth_list_iterator* self, std.fourth_list_iterator* _Right)
 	{
 		FourthListIteratorCompatible(self, _Right);
-		int num;
-		if (*((int*)self + 2) == *((int*)_Right + 2))
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return *((int*)self + 2) == *((int*)_Right + 2);
 	}
 
 	internal static unsafe std._Container_base_secure* IteratorBaseContainer(std._Iterator_base* self)
@@ -1102,17 +1012,7 @@ internal partial class Module1
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	internal static unsafe bool IteratorBaseHasContainer(std._Iterator_base* self)
 	{
-		int num;
-		if (*((int*)self) != 0)
-		{
-			num = 1;
-		}
-		else
-		{
-			num = 0;
-		}
-		bool result = (num != 0);
-		return result;
+		return *((int*)self) != 0;
 	}
 
 	internal static unsafe std.wstring._Has_debug_it* HasDebugItConstruct(std.wstring._Has_debug_it* self, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool _Val)

@@ -88,7 +88,7 @@ namespace FindManagerWrapper
             _synContext = context;
         }
 
-        private unsafe void cqc()
+        private unsafe void Cleanup()
         {
             if (_finder != null)
             {
@@ -111,7 +111,7 @@ namespace FindManagerWrapper
             Module1.DeviceHandleConstruct((DeviceHandle*)((byte*)_client + 8), this);
         }
 
-        private unsafe void cpn()
+        private unsafe void Cleanup()
         {
             if (_client != null)
             {

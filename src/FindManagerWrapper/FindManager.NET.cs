@@ -29,8 +29,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int argumentcount = Module1.ActionArgumentCount(_act);
-                return argumentcount;
+                return Module1.ActionArgumentCount(_act);
             }
         }
         /// <summary>
@@ -46,8 +45,7 @@ namespace FindManagerWrapper
             // in-argument.
             get
             {
-                int argumentincount = Module1.ActionArgumentInCount(_act);
-                return argumentincount;
+                return Module1.ActionArgumentInCount(_act);
             }
         }
         /// <summary>
@@ -59,8 +57,7 @@ namespace FindManagerWrapper
             {
                 // A new wrapper is created on each call, so two reads do not return the same
                 // object.
-                ServiceNet parentservice = new ServiceNet(Module1.ActionParent(_act));
-                return parentservice;
+                return new ServiceNet(Module1.ActionParent(_act));
             }
         }
     }
@@ -96,9 +93,7 @@ namespace FindManagerWrapper
             // Resets the change flag when enumeration starts. Enumerators can then notice later
             // changes.
             _collchanged = false;
-            IEnumerator GetEnumeratorRet;
-            GetEnumeratorRet = new ActionEnumerator(this);
-            return GetEnumeratorRet;
+            return new ActionEnumerator(this);
         }
 
         /// <summary>
@@ -126,8 +121,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int actionscount = Module1.ServiceActionCount(_srv);
-                return actionscount;
+                return Module1.ServiceActionCount(_srv);
             }
         }
         /// <summary>
@@ -151,8 +145,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int lasttransportstatus = Module1.ServiceLastTransportStatus(_srv);
-                return lasttransportstatus;
+                return Module1.ServiceLastTransportStatus(_srv);
             }
         }
         /// <summary>
@@ -162,8 +155,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                DeviceNet parentdevice = new DeviceNet(Module1.ServiceParent(_srv));
-                return parentdevice;
+                return new DeviceNet(Module1.ServiceParent(_srv));
             }
         }
 
@@ -173,8 +165,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool iscollectionchanged = _collchanged;
-                return iscollectionchanged;
+                return _collchanged;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set
@@ -234,8 +225,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                DeviceNet deviceRet = this._device;
-                return deviceRet;
+                return this._device;
             }
             set
             {
@@ -252,8 +242,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                object paramRet = this._param;
-                return paramRet;
+                return this._param;
             }
             set
             {
@@ -270,8 +259,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int procidRet = this._procId;
-                return procidRet;
+                return this._procId;
             }
             set
             {
@@ -342,8 +330,7 @@ namespace FindManagerWrapper
                 {
                     parentdeviceRet = new DeviceNet(Module1.DeviceParent(_dev));
                 }
-                DeviceNet parentdevice = parentdeviceRet;
-                return parentdevice;
+                return parentdeviceRet;
             }
         }
         /// <summary>
@@ -356,8 +343,7 @@ namespace FindManagerWrapper
             // but as a different object.
             get
             {
-                DeviceNet rootdevice = new DeviceNet(Module1.DeviceRoot(_dev));
-                return rootdevice;
+                return new DeviceNet(Module1.DeviceRoot(_dev));
             }
         }
         /// <summary>
@@ -368,8 +354,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool isroot = Module1.DeviceIsRoot(_dev);
-                return isroot;
+                return Module1.DeviceIsRoot(_dev);
             }
         }
         /// <summary>
@@ -377,11 +362,9 @@ namespace FindManagerWrapper
         /// </summary>
         public unsafe string GetDocumentContent()
         {
-            string getdocumentcontentRet;
             // The document content string is read from byte offset 112 of the object returned by
             // DeviceDocument. This offset is tied to the native layout.
-            getdocumentcontentRet = new string(Module1.WideStringCStr((std.wstring*)((byte*)Module1.DeviceDocument(_dev) + 112)));
-            return getdocumentcontentRet;
+            return new string(Module1.WideStringCStr((std.wstring*)((byte*)Module1.DeviceDocument(_dev) + 112)));
         }
         /// <summary>
         /// Gets the device at index that this device contains (using the
@@ -410,8 +393,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int devicecountRet = Module1.DeviceNestedCount(_dev);
-                return devicecountRet;
+                return Module1.DeviceNestedCount(_dev);
             }
         }
         /// <summary>
@@ -422,8 +404,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool isdevicecollectionemptyRet = Module1.DeviceNestedEmpty(_dev);
-                return isdevicecollectionemptyRet;
+                return Module1.DeviceNestedEmpty(_dev);
             }
         }
         /// <summary>
@@ -454,8 +435,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int servicecountRet = Module1.DeviceServiceCount(_dev);
-                return servicecountRet;
+                return Module1.DeviceServiceCount(_dev);
             }
         }
         /// <summary>
@@ -484,8 +464,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int iconcount = Module1.DeviceIconCount(_dev);
-                return iconcount;
+                return Module1.DeviceIconCount(_dev);
             }
         }
         /// <summary>
@@ -496,8 +475,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool isiconcollectionemptyRet = Module1.DeviceIconsEmpty(_dev);
-                return isiconcollectionemptyRet;
+                return Module1.DeviceIconsEmpty(_dev);
             }
         }
 
@@ -510,8 +488,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                EnumSwitch enumeratorswitch = _switch;
-                return enumeratorswitch;
+                return _switch;
             }
             set
             {
@@ -595,8 +572,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool iscollectionchanged = _collchanged;
-                return iscollectionchanged;
+                return _collchanged;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set
@@ -611,10 +587,10 @@ namespace FindManagerWrapper
         ///otherwise called by finalizer</param>
         protected virtual void Dispose([param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool Disposing)
         {
-            // cpn runs only for explicit disposal. A finalizer call does nothing.
+            // Cleanup runs only for explicit disposal. A finalizer call does nothing.
             if (Disposing)
             {
-                cpn();
+                Cleanup();
             }
         }
 
@@ -653,8 +629,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int findidRet = this._findId;
-                return findidRet;
+                return this._findId;
             }
             set
             {
@@ -697,8 +672,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int findidRet = this._findId;
-                return findidRet;
+                return this._findId;
             }
             set
             {
@@ -713,8 +687,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool findcancelledRet = this._isCancelled;
-                return findcancelledRet;
+                return this._isCancelled;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set
@@ -767,8 +740,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int findidRet = this._findId;
-                return findidRet;
+                return this._findId;
             }
             set
             {
@@ -782,8 +754,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                DeviceNet deviceRet = this._device;
-                return deviceRet;
+                return this._device;
             }
             set
             {
@@ -797,8 +768,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int indexRet = this._index;
-                return indexRet;
+                return this._index;
             }
             set
             {
@@ -857,8 +827,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int findidRet = this._findId;
-                return findidRet;
+                return this._findId;
             }
             set
             {
@@ -872,8 +841,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                string udnRet = this._udn;
-                return udnRet;
+                return this._udn;
             }
             set
             {
@@ -887,8 +855,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                string friendlynameRet = this._friendlyName;
-                return friendlynameRet;
+                return this._friendlyName;
             }
             set
             {
@@ -902,8 +869,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int removedindexRet = this._removedIndex;
-                return removedindexRet;
+                return this._removedIndex;
             }
             set
             {
@@ -955,8 +921,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                ServiceNet serviceRet = this._service;
-                return serviceRet;
+                return this._service;
             }
             set
             {
@@ -970,8 +935,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                string varnameRet = this._varName;
-                return varnameRet;
+                return this._varName;
             }
             set
             {
@@ -986,8 +950,7 @@ namespace FindManagerWrapper
             get
             {
 
-                string varvalueRet = this._varValue;
-                return varvalueRet;
+                return this._varValue;
             }
             set
             {
@@ -1023,8 +986,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                ServiceNet serviceRet = this._service;
-                return serviceRet;
+                return this._service;
             }
             set
             {
@@ -1044,7 +1006,7 @@ namespace FindManagerWrapper
     public partial class FindManagerNet : IEnumerable, IDisposable
     {
         /// <summary>
-        /// The native finder and its client pointers. Dispose hands their release to cqc.
+        /// The native finder and its client pointers. Dispose hands their release to Cleanup.
         /// </summary>
         private unsafe UPnPCpLib.FindManager* _finder;
         private unsafe FinderClient* _fclient;
@@ -1067,28 +1029,22 @@ namespace FindManagerWrapper
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool Start()
         {
-            bool startRet;
             // Returns the native result directly. Events may be raised before this returns.
-            startRet = Module1.FindManagerStart(_finder);
-            return startRet;
+            return Module1.FindManagerStart(_finder);
         }
         ///<include href="XML_Comments1.xml" path="Comments/StopFind"/>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool Stop()
         {
-            bool stopRet;
-            stopRet = Module1.FindManagerStop(_finder);
-            return stopRet;
+            return Module1.FindManagerStop(_finder);
         }
         ///<include href="XML_Comments1.xml" path="Comments/GetEnumerator"/>
         public virtual IEnumerator GetEnumerator()
         {
-            IEnumerator GetEnumeratorRet;
             // Resets the flag, so that adds or removes during enumeration can be detected by the
             // enumerator.
             this._collchanged = false;
-            GetEnumeratorRet = new FoundDeviceEnumerator(this);
-            return GetEnumeratorRet;
+            return new FoundDeviceEnumerator(this);
         }
         ///<include href="XML_Comments1.xml" path="Comments/ItemIndex"/>
         [System.Runtime.CompilerServices.IndexerName("Device")]
@@ -1112,8 +1068,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int collectionsize = Module1.FindManagerCount(_finder);
-                return collectionsize;
+                return Module1.FindManagerCount(_finder);
             }
         }
         ///<include href="XML_Comments1.xml" path="Comments/IsEmpty"/>
@@ -1122,8 +1077,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool iscollectionemptyRet = Module1.FindManagerIsEmpty(_finder);
-                return iscollectionemptyRet;
+                return Module1.FindManagerIsEmpty(_finder);
             }
         }
         ///<include href="XML_Comments1.xml" path="Comments/GetFindId"/>
@@ -1131,8 +1085,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int findid = Module1.FindManagerFindId(_finder);
-                return findid;
+                return Module1.FindManagerFindId(_finder);
             }
         }
 
@@ -1141,8 +1094,7 @@ namespace FindManagerWrapper
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool iscollectionchanged = _collchanged;
-                return iscollectionchanged;
+                return _collchanged;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set
@@ -1370,34 +1322,26 @@ namespace FindManagerWrapper
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public static bool IsICSConnectionEnabled()
         {
-            bool ischsenabledRet;
-            ischsenabledRet = Module1.IsICSConnectionEnabled();
-            return ischsenabledRet;
+            return Module1.IsICSConnectionEnabled();
         }
         ///<include href="XML_Comments1.xml" path="Comments/ControlSSDPService"/>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public static bool ControlSSDPService([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool start)
         {
-            bool ctrlssdpserviceRet;
-            ctrlssdpserviceRet = Module1.ControlSSDPService(start);
-            return ctrlssdpserviceRet;
+            return Module1.ControlSSDPService(start);
         }
         ///<include href="XML_Comments1.xml" path="Comments/CheckFirewall"/>
         public static Int32 CheckFirewallPortState(int portNumber, Protocol protocol)
         {
-            Int32 checkfirewallportstateRet;
             // Protocol is cast directly to the native enum, so the numeric values of the two enums
             // must match.
-            checkfirewallportstateRet = Module1.CheckFirewallPortState(portNumber, (UPnPCpLib.transport_protocol)protocol);
-            return checkfirewallportstateRet;
+            return Module1.CheckFirewallPortState(portNumber, (UPnPCpLib.transport_protocol)protocol);
         }
         ///<include href="XML_Comments1.xml" path="Comments/SetFirewallPorts"/>
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public static bool ControlUPnPPorts([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool open)
         {
-            bool controlupnppotsRet;
-            controlupnppotsRet = Module1.ControlUPnPPorts(open);
-            return controlupnppotsRet;
+            return Module1.ControlUPnPPorts(open);
         }
 
         ///<include href="XML_Comments1.xml" path="Comments/GetTypeCount"/>
@@ -1405,8 +1349,7 @@ namespace FindManagerWrapper
         {
             get
             {
-                int devicetypecount = Module1.StandardDeviceTypeCount();
-                return devicetypecount;
+                return Module1.StandardDeviceTypeCount();
             }
         }
 
@@ -1451,10 +1394,10 @@ namespace FindManagerWrapper
         ///otherwise called by finalizer</param>
         protected virtual void Dispose([param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool Disposing)
         {
-            // cqc runs only for explicit disposal. A finalizer call releases nothing.
+            // Cleanup runs only for explicit disposal. A finalizer call releases nothing.
             if (Disposing)
             {
-                cqc();
+                Cleanup();
             }
         }
 

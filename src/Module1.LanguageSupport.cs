@@ -130,8 +130,7 @@ internal partial class Module1
     {
         IntPtr pointer = new IntPtr(*(void**)e);
         GCHandle handle = (GCHandle)pointer;
-        string message = (string)handle.Target;
-        return message;
+        return (string)handle.Target;
     }
 
     /// <summary>
@@ -184,8 +183,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsLockInitialized()
     {
-        bool islockinitialized = GetLockObject() != null;
-        return islockinitialized;
+        return GetLockObject() != null;
     }
 
     /// <summary>
@@ -267,8 +265,7 @@ internal partial class Module1
     internal static bool IncAndInitializeLock()
     {
         BeginLock();
-        bool incandinitializelock = IsLockInitialized();
-        return incandinitializelock;
+        return IsLockInitialized();
     }
 
     [DebuggerStepThrough()]
@@ -427,8 +424,7 @@ internal partial class Module1
     [DebuggerStepThrough()]
     internal static ModuleHandle ThisModuleHandle()
     {
-        ModuleHandle thismodulehandle = typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
-        return thismodulehandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     /// <summary>
@@ -441,7 +437,6 @@ internal partial class Module1
         ModuleHandle module = ThisModuleHandle();
         RuntimeMethodHandle method = module.ResolveMethodHandle(methodToken);
         IntPtr pointer = method.GetFunctionPointer();
-        delegate*<void*> thismanagedmethod = (delegate*<void*>)pointer.ToPointer();
-        return thismanagedmethod;
+        return (delegate*<void*>)pointer.ToPointer();
     }
 }
